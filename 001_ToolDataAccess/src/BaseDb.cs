@@ -1,0 +1,40 @@
+using LiteDB;
+using System;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.DataAccess
+{
+    internal abstract class BaseDb
+    {
+        /// <summary>
+        /// 连接 litdb 数据库操作
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="collection"></param>
+        /// <param name="dbName"></param>
+        protected void Db<T>(Action<LiteCollection<T>> collection, string dbName) where T : IDb
+        {
+            // Each entity type maps to a collection named after its class name, so renaming a
+            // model class points it at a different, empty collection.
+            var key = typeof(T).Name;
+
+            // The database file is opened and disposed on every call, so no handle or lock
+            // outlives the callback.
+            using (var db = new LiteDatabase(dbName))
+            {
+                var col = db.GetCollection<T>(key);
+
+                collection.Invoke(col);
+            }
+        }
+
+        protected void Db(Action<LiteDatabase> storage, string dbName)
+        {
+            using (var db = new LiteDatabase(dbName))
+            {
+                storage.Invoke(db);
+            }
+        }
+    }
+}

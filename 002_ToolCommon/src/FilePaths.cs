@@ -1,0 +1,15 @@
+namespace Tool.Common
+{
+    internal class FilePaths
+    {
+        internal static string BaseDir = StringUtil.Tes(AppState.StartUrl);
+        internal static string IndexFileName = ConfigKeys.So;
+        internal static string IndexPath
+        {
+            get
+            {
+                return BaseDir + PathParts.Dr + IndexFileName;
+            }
+        }
+    }
+}

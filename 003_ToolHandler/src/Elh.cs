@@ -1,0 +1,142 @@
+using HtmlAgilityPack;
+using ZalmenexUtility.Lists;
+using RestSharp;
+using System;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Models;
+using Tool.Parse;
+using Tool.Service;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+
+namespace Tool.Handler
+{
+    class Elh
+    {
+        static readonly DtDa Da = new DtDa();
+        static readonly DuDa DaUrl = new DuDa();
+
+        internal static void GetAllLinks(Action<D22> report)
+        {
+            Obe.Msg(report, Bp.Ia);
+            List<Guid> documentGuids = DaUrl.GetList<D21>().Select(p => p.PageGuid).Distinct().ToList();
+            List<D6> allDocument = Da.GetList<D6>();
+            // A page counts as processed once a D21 row holds its PageGuid; the group join keeps
+            // only pages with no such row, and an empty D21 set means every document is still
+            // pending.
+            List<D6> allNotPageDocument = documentGuids.Count == 0 ? allDocument :
+                (from row in allDocument
+                 join id in documentGuids on row.PageGuid equals id into temp
+                 where !temp.Any()
+                 select row).ToList();
+            List<D6> AllHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(E.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            // Passed to Mes.ForEachTask as its task limit.
+            const int taskLimit = 200;
+            #region 抓取全部的连接
+            Mes.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>
+            {
+                D1 data = PageHtmlHandler.GetPageUrl(obj);
+                // Clears the parsed node and attribute references before the items are stored.
+                data.A1.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
+                // Items flagged IsPreFile are dropped before storing.
+                data.A1.RemoveAll(p => p.IsPreFile);
+                data.A2.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
+                //存储数据库
+                if (E.G9 == Dte.E)
+                {
+                    if (E.G17)
+                    {
+                        DaUrl.InsertBulk(data.A1);
+                        DaUrl.InsertBulk(data.A3);
+                    }
+
+                    DaUrl.InsertBulk(data.A4);
+                }
+                else
+                {
+                    DaUrl.InsertBulk(data.A1);
+                    DaUrl.InsertBulk(data.A2);
+                    DaUrl.InsertBulk(data.A3);
+                    DaUrl.InsertBulk(data.A4);
+                    DaUrl.InsertBulk(data.A5);
+                    DaUrl.InsertBulk(data.A6);
+                }
+
+                if (E.G9 == Dte.E)
+                {
+                    if (E.G17)
+                    {
+                        DaUrl.InsertBulk(data.A9);
+                        DaUrl.InsertBulk(data.A12);
+                    }
+                    DaUrl.InsertBulk(data.A11);
+                }
+                else
+                {
+                    DaUrl.InsertBulk(data.A9);
+                    DaUrl.InsertBulk(data.A10);
+                    DaUrl.InsertBulk(data.A12);
+                    DaUrl.InsertBulk(data.A11);
+                    DaUrl.InsertBulk(data.A13);
+                    DaUrl.InsertBulk(data.A14);
+                }
+                // Written last, after all of the page's rows are stored, so a page that fails
+                // part-way has no D21 row and is picked up again on the next run.
+                DaUrl.Upsert(new D21 { Id = obj.Id, PageGuid = obj.PageGuid });
+            }), msg => { Obe.Msg(report, Bp.Sm + " " + msg); }, taskLimit);
+            #endregion
+            // Read only after every page task is finished, so the CSS pass sees the links stored
+            // by this run.
+            List<D8> aH1 = DaUrl.GetList<D8>();
+            List<D9> aH2 = DaUrl.GetList<D9>();
+            List<Guid> dbHrefGuids = aH1.Select(p => p.LinkGuid).ToList();
+            List<Guid> dbHrefUrl = aH2.Select(p => p.LinkUrlGuid).ToList();
+            #region 抓取css链接
+            D1 dataCss = new D1 { A1 = aH1, A9 = aH2 };
+            CssDocHandler.GetCssLinkByDocument(ref dataCss,
+                HttpService.GetRequestCss, report);
+            // A link is kept only when its LinkGuid matches no stored link, so links already saved
+            // from earlier runs are not inserted twice; with nothing stored, every link passes.
+            List<D8> cssLinks = dbHrefGuids.Count == 0
+                ? dataCss.A1
+                : (from l in dataCss.A1
+                   join g in dbHrefGuids.DefaultIfEmpty() on l.LinkGuid equals g into temp
+                   where temp.FirstOrDefault() == Guid.Empty
+                   select l).ToList();
+            DaUrl.InsertBulk(cssLinks);
+            DaUrl.InsertBulk(dataCss.A3);
+            DaUrl.InsertBulk(dataCss.A5);
+            // Same filter as for links, keyed on LinkUrlGuid, so each address already stored is
+            // not added again.
+            List<D9> cssHrefs = dbHrefUrl.Count == 0
+                ? dataCss.A9
+                : (from l in dataCss.A9
+                   join g in dbHrefUrl.DefaultIfEmpty() on l.LinkUrlGuid equals g into temp
+                   where temp.FirstOrDefault() == Guid.Empty
+                   select l).ToList();
+            DaUrl.InsertBulk(cssHrefs);
+            DaUrl.InsertBulk(dataCss.A12);
+            DaUrl.InsertBulk(dataCss.A13);
+            #endregion
+
+            DaUrl.InsertBulk(allNotPageDocument);
+
+            // Grouping on ObjectUrl keeps one entry per address, so two documents with the same
+            // URL give a single D20 row, each with a new FileUrlGuid.
+            List<D20> distinct = allDocument.Where(p => (p.FileCustomType == 2 ||
+                (E.G8 && p.FileCustomType == 3))).ToDict(p => new { p.ObjectUrl }, p => p, true)
+                .Select(m => new D20
+                {
+                    FileUrlGuid = Guid.NewGuid(),
+                    ObjectUrl = m.Value.ObjectUrl,
+                    CreateDate = DateTime.Now,
+                    ContentType = m.Value.ContentType,
+                    FileExtensionName = m.Value.FileExtensionName
+
+                }).ToList();
+            DaUrl.InsertBulk(distinct);
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using Tool.Common;
+using Tool.Models;
+
+namespace Tool.Parse
+{
+    internal abstract class FromCssDoc
+    {
+        /// <summary>从Css文档里获得字体
+        /// 
+        /// <para>在网页源代码内获取字体文件链接</para>
+        /// </summary>
+        internal static void GetFontUrl(D5 param, ref D1 dataModel)
+        {
+            // Only @font-face rules are scanned. A url() inside an ordinary style rule is
+            // collected as a background image instead.
+            var allFontUrls = new System.Collections.Generic.List<string>();//在css文档中所有的字体文件
+            foreach (var fontFaceRule in param.Doc.FontFaceDirectives) {
+                foreach (var item in fontFaceRule.Declarations)
+                {
+                    var primitiveTerm = item.Term as ExCSS.PrimitiveTerm;
+                    if (primitiveTerm != null) {
+                        var primitive = primitiveTerm;
+                        // Only a single url() value is taken here. A src list with several fonts
+                        // is handled by the TermList branch.
+                        if (primitive.PrimitiveType == ExCSS.UnitType.Uri) {
+                            var url = primitive.Value;
+                            allFontUrls.Add(url.ToString());
+                        }
+                    }
+                    else if(item.Term is ExCSS.TermList)
+                    {
+                        var termList = item.Term as ExCSS.TermList;
+                        if (termList != null) {
+                            // Non-primitive items in the list, such as format() hints, are
+                            // dropped. Only url() values with a value are kept.
+                            var ttfUrls = termList.Select(termList1 => termList1 as ExCSS.PrimitiveTerm).Where((ExCSS.PrimitiveTerm term) => term != null && term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => (term.Value).ToString()).ToList();
+                            if (ttfUrls.Count != 0) {
+                                allFontUrls.AddRange(ttfUrls);
+                            }
+                        }
+                    }
+                }
+            }
+            // An empty result leaves A5 untouched.
+            if (allFontUrls.Count == 0) {
+                return;
+            }
+            // Inline data: URIs are not downloaded, so they are dropped.
+            allFontUrls = allFontUrls.Where(p => !p.IsBase64Img()).ToList();
+            // Unlike images and imports, font entries are added even when the resolved FontUrl is
+            // empty.
+            var fontUrls = allFontUrls.Select(href => new D18 { FontGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, FontHref = href, FontUrl = param.Uri.ToRelativeUrl(href), CreateDate = DateTime.Now }).ToList();
+            dataModel.A5.AddRange(fontUrls);
+        }
+
+        /// <summary>获取背景图片的链接
+        /// 
+        /// <para>只获取css文档里的背景图片</para>
+        /// </summary>
+        internal static void GetBgImgUrl(D5 param, ref D1 dataModel)
+        {
+            var bgImgUrls = new System.Collections.Generic.List<string>();//在css文档中背景图片的链接
+            // Every url() in any declaration of an ordinary style rule is collected, not only
+            // background properties. A cursor or list-style image is also stored in A3.
+            foreach (var styleRule in param.Doc.StyleRules)
+            {
+                foreach (var item in styleRule.Declarations)
+                {
+                    var primitiveTerm = item.Term as ExCSS.PrimitiveTerm;
+                    if (primitiveTerm != null) {
+                        var primitive = primitiveTerm;
+                        if (primitive.PrimitiveType == ExCSS.UnitType.Uri) {
+                            var url = primitive.Value;
+                            bgImgUrls.Add(url.ToString());
+                        }
+                    }
+                    else if(item.Term is ExCSS.TermList)
+                    {
+                        var termList = item.Term as ExCSS.TermList;
+                        // A TermList such as a multi-layer background can hold several url()
+                        // values. Each one becomes its own entry.
+                        bgImgUrls.AddRange(termList.Select(termList1 => termList1 as ExCSS.PrimitiveTerm).Select((ExCSS.PrimitiveTerm termList1) => termList1 as ExCSS.PrimitiveTerm).Where(term => term != null && term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => (term.Value)).Select(url => url.ToString()));
+                    }
+                }
+            }
+            bgImgUrls = bgImgUrls.Where(p => !p.IsBase64Img()).ToList();
+            foreach (var bgImgUrl in bgImgUrls)
+            {
+                // A reference is resolved against the sheet's own URL, not the page that linked
+                // the sheet.
+                var relativeUrl = param.Uri.ToRelativeUrl(bgImgUrl);
+                // A reference that does not resolve to a URL is skipped.
+                if (!string.IsNullOrWhiteSpace(relativeUrl))
+                {
+                    dataModel.A3.Add(new D12{ BgImgGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, BgImgHref = bgImgUrl, BgImgUrl = relativeUrl, CreateDate = DateTime.Now });
+                }
+            }
+        }
+
+        /// <summary>
+        /// 
+        /// <para>读取css文档里面的链接</para>
+        /// </summary>
+        internal static void GetLinkUrl(D5 param, ref D1 dataModel)
+        {
+
+            // Only @import rules with a non-blank href are followed. Media queries on the import
+            // are ignored.
+            ExCSS.ImportRule[] directives = (from import in param.Doc.ImportDirectives where import.RuleType == ExCSS.RuleType.Import && !string.IsNullOrWhiteSpace(import.Href) select import).ToArray();
+            var linkUrls = directives.Select(import => import.Href).ToList();
+            foreach (var linkUrl in linkUrls)
+            {
+                var relativeUrl = param.Uri.ToRelativeUrl(linkUrl);
+                if (!string.IsNullOrWhiteSpace(relativeUrl))
+                {
+                    // Adding to A1 is what makes the crawl recursive. The outer loop requests this
+                    // URL unless a case-insensitive match is already in A9.
+                    dataModel.A1.Add(new D8 { LinkGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, LinkHref = linkUrl, LinkUrl = relativeUrl, CreateDate = DateTime.Now });
+                }
+            }
+        }
+
+        #region 构造函数
+
+        /// <summary>声明为“抽象类”：只做为Parse的一部分
+        /// </summary>
+        protected FromCssDoc()
+        {
+        }
+
+        #endregion
+    }
+}
