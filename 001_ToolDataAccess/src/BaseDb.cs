@@ -13,7 +13,7 @@ namespace Tool.DataAccess
         /// <typeparam name="T"></typeparam>
         /// <param name="collection"></param>
         /// <param name="dbName"></param>
-        protected void Db<T>(Action<LiteCollection<T>> collection, string dbName) where T : IDb
+        protected void Db<T>(Action<ILiteCollection<T>> collection, string dbName) where T : IDb
         {
             // Each entity type maps to a collection named after its class name, so renaming a
             // model class points it at a different, empty collection.
@@ -21,7 +21,7 @@ namespace Tool.DataAccess
 
             // The database file is opened and disposed on every call, so no handle or lock
             // outlives the callback.
-            using (var db = new LiteDatabase(dbName))
+            using (var db = new LiteDatabase(new ConnectionString(dbName) { Connection = ConnectionType.Shared }))
             {
                 var col = db.GetCollection<T>(key);
 
@@ -31,7 +31,7 @@ namespace Tool.DataAccess
 
         protected void Db(Action<LiteDatabase> storage, string dbName)
         {
-            using (var db = new LiteDatabase(dbName))
+            using (var db = new LiteDatabase(new ConnectionString(dbName) { Connection = ConnectionType.Shared }))
             {
                 storage.Invoke(db);
             }

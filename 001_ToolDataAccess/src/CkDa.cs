@@ -33,7 +33,7 @@ namespace Tool.DataAccess
                 return new List<T>();
             }// end if
 
-            using (var lg = new LiteDatabase(new FileDiskService(Models.Gv.A1, false), null, Password))
+            using (var lg = new LiteDatabase(new ConnectionString { Filename = Models.Gv.A1, Password = Password, Connection = ConnectionType.Shared }))
             {
                 var col = lg.GetCollection<T>(Models.Gv.A2);
 

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DtDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{Ind.TempSaveDir}{Eb.Bg}";
+        internal string DbName => $"{E.D5}{AppState2.TempSaveDir}{Eb.Bg}";
 
         #region Litedb 操作
 
@@ -86,7 +86,7 @@ namespace Tool.DataAccess
 
         internal void DeletePageUrlModel(string url)
         {
-            Db<D6>(db => db.Delete(Query.EQ(Qk.Ek, url)), DbName);
+            Db<D6>(db => db.DeleteMany(Query.EQ(Qk.Ek, url)), DbName);
         }
 
         internal int[] Kt()

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DuDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{Ind.TempSaveDir}/{Qk.Df}";
+        internal string DbName => $"{E.D5}{AppState2.TempSaveDir}/{Qk.Df}";
 
         #region Litedb 操作
 
@@ -21,7 +21,7 @@ namespace Tool.DataAccess
         internal void Trancate<T>() where T : IDb
         {
             // Empties the collection but keeps the file and the collection itself.
-            Db<T>(db => db.Delete(p => true), DbName);
+            Db<T>(db => db.DeleteMany(p => true), DbName);
         }
 
         internal void Upserts<T>(List<T> lists) where T : IDb

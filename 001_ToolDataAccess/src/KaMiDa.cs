@@ -25,14 +25,14 @@ namespace Tool.DataAccess
         /// </summary>
         protected T Db<T>(Func<LiteDatabase, T> func)
         {
-            using (var db = new LiteDatabase(ConnString))
+            using (var db = new LiteDatabase(new ConnectionString(ConnString) { Connection = ConnectionType.Shared }))
             {
                 return func.Invoke(db);
             }
         }
         protected void Db(Action<LiteDatabase> action)
         {
-            using (var db = new LiteDatabase(ConnString))
+            using (var db = new LiteDatabase(new ConnectionString(ConnString) { Connection = ConnectionType.Shared }))
             {
                 action.Invoke(db);
             }

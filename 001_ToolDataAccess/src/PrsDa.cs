@@ -12,7 +12,7 @@ namespace Tool.DataAccess
         /// </summary>
         internal void Prs(string pwd, string dbName, string dc, string tableName)
         {
-            using (var litDatabase = new LiteDatabase(new FileDiskService(dbName, false), null, dc))
+            using (var litDatabase = new LiteDatabase(new ConnectionString { Filename = dbName, Password = dc, Connection = ConnectionType.Shared }))
             {
                 var col = litDatabase.GetCollection<Prs>(tableName);
 

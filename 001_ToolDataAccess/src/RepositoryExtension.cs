@@ -51,7 +51,7 @@ namespace Tool.DataAccess
 
         internal static void Delete<T>(this LiteDatabase db, Expression<Func<T, bool>> predicate)
         {
-            db.GetCollection<T>().Delete(predicate);
+            db.GetCollection<T>().DeleteMany(predicate);
         }
 
         /// <summary>

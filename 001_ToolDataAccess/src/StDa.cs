@@ -20,7 +20,7 @@ namespace Tool.DataAccess
             {
                 // Every existing document is removed before the list is inserted, so the file ends
                 // up holding exactly the given list.
-                db.Delete(p => true);
+                db.DeleteMany(p => true);
                 
                 db.InsertBulk(list,5000);
 

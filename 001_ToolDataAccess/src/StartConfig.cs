@@ -14,7 +14,7 @@ namespace Tool.DataAccess
             {
                 // Cks.All runs before the mappings. If it throws, none of the Ignore mappings
                 // below are registered, and the error is swallowed.
-                Cks.All();
+                KeySetup.All();
 
                 //使用Ignore方法忽略实体类型中不想映射到数据库中的属性
                 BsonMapper.Global.Entity<D7>()

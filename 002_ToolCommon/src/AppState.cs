@@ -57,9 +57,9 @@ namespace Tool.Common
         /// <summary>
         /// 当前运行目录
         /// </summary>
-        internal static string BaseDirWithSlash = StringUtil.Tes(AppDomain.CurrentDomain.BaseDirectory) + "/";
+        internal static string BaseDirWithSlash = Obe.Tes(AppDomain.CurrentDomain.BaseDirectory) + "/";
 
-        internal static string BaseDirectory = StringUtil.Tes(AppDomain.CurrentDomain.BaseDirectory);
+        internal static string BaseDirectory = Obe.Tes(AppDomain.CurrentDomain.BaseDirectory);
 
         internal static string KeyPart1
         {

@@ -13,17 +13,17 @@ namespace Tool.Common
 
         private static void GenerateKp()
         {
-            Models.AppState.A1 = String.Join("", Models.KeySource.Z1().Select(p => (char)((p - 3) / 7)).ToList());
+            Models.Gv.A1 = String.Join("", Models.KeySource.Z1().Select(p => (char)((p - 3) / 7)).ToList());
         }
 
         private static void GenerateKt()
         {
-            Models.AppState.A2 = String.Join("", Models.KeySource.Z2().Select(p => (char)((p - 7) / 9)).ToList());
+            Models.Gv.A2 = String.Join("", Models.KeySource.Z2().Select(p => (char)((p - 7) / 9)).ToList());
         }
 
         internal static void GenerateKey(string[] kw)
         {
-            Models.AppState.ValueKeys = kw;
+            Models.Gv.ValueKeys = kw;
         }
     }
 }

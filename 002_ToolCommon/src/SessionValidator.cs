@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tool.Common;
 using Tool.Models;
+using Offsets = Tool.Common.Ns;
+using SessionRecord = Tool.Models.BearerAndRefreshEntity;
 
 namespace Tool.Common
 {
@@ -15,7 +17,7 @@ namespace Tool.Common
         /// </summary>       
         internal static void ValidateSession()
         {
-            if (AppState.A8 != null && AppState.A8.Length > 0 && AppState.A9 != null && AppState.A9.Count > 0)
+            if (Gv.A8 != null && Gv.A8.Length > 0 && Gv.A9 != null && Gv.A9.Count > 0)
             {
                 List<string> lists1 = new List<string>();
                 
@@ -24,12 +26,12 @@ namespace Tool.Common
                 {
                     // Last() throws on an empty string, so every used entry needs at least one
                     // character.
-                    lists1.Add(AppState.A8[i].Last().ToString());
+                    lists1.Add(Gv.A8[i].Last().ToString());
                 }
 
                 // SqlGuid sorts in SQL Server order, comparing the last byte group first, so the
                 // order differs from Guid sorting and the key changes with it.
-                List<KeyEntry> lists2 = AppState.A9.OrderBy(p => new System.Data.SqlTypes.SqlGuid(p.Id)).ToList();
+                List<KeyEntry> lists2 = Gv.A9.OrderBy(p => new System.Data.SqlTypes.SqlGuid(p.Id)).ToList();
                 List<string> lists3 = new List<string>();
 
                 foreach (var a in lists2)
@@ -38,14 +40,14 @@ namespace Tool.Common
                 }
 
                 string key = string.Join("", lists1) + string.Join("", lists3);
-                SessionRecord ret = TokenSerializer.De<SessionRecord>(AppState.A8[Offsets.I], key);
+                SessionRecord ret = TokenSerializer.De<SessionRecord>(Gv.A8[Offsets.I], key);
 
                 // The cast to object forces a reference null check that ignores any overloaded
                 // operator.
-                if ((object)ret != null && AppState.A7 == ret.McId && ret.End > AppState.A11)
+                if ((object)ret != null && Gv.A7 == ret.McId && ret.End > Gv.A11)
                 {
-                    AppState.A10 = Offsets.I;
-                    AppState.A19 = true;
+                    Gv.A10 = Offsets.I;
+                    Gv.A19 = true;
                 }      
             }
         }

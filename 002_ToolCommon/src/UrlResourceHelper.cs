@@ -15,7 +15,7 @@ using SHA = EasyEncryption.SHA;
 
 namespace Tool.Common
 {
-    internal class UrlResourceHelper
+    internal static class UrlResourceHelper
     {
         private static readonly Regex Reg = new Regex(@"\\");
 
@@ -84,7 +84,7 @@ namespace Tool.Common
         /// <param name="action">要进行的操作</param>
         /// <param name="message">进度</param>
         /// <param name="pageSize">每次数量</param>
-        internal static void ForEachTask<T>(List<T> list, Action<T> action, Action<string> message, int pageSize)
+        internal static void ForEachTask<T>(this List<T> list, Action<T> action, Action<string> message, int pageSize)
             where T : new()
         {
             // Null or empty lists do nothing and report no progress.

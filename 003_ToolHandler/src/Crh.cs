@@ -1,12 +1,11 @@
 using ZalmenexRestSharp.HtmlSheet;
-using ZalmenexUtility.Parse.Html;
 using ExCSS;
 using HtmlAgilityPack;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Models;
 using Tool.Parse;
-using static Tool.Common.Mes;
+using static Tool.Common.UrlResourceHelper;
 using static Tool.Common.Obe;
 using System;
 using System.IO;
@@ -16,7 +15,7 @@ using System.Threading;
 using System.Data.SqlTypes;
 using static Tool.Common.Qk;
 using static Tool.Common.E;
-using static Tool.Common.Ind;
+using static Tool.Common.AppState2;
 using static Tool.Models.Gv;
 
 namespace Tool.Handler
@@ -48,7 +47,7 @@ namespace Tool.Handler
                     }
 
                     var data = A8;
-                    var otherdata = A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                    var otherdata = A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
                     var firstsqlguid = data[Ns.O + Ns.E].Substring(Ns.U, Ns.I);
                     var firstOtherSqlguid = otherdata[Ns.O].Id;
                     if (firstsqlguid != firstOtherSqlguid.ToString().Substring(Ns.P, Ns.I))
@@ -71,13 +70,13 @@ namespace Tool.Handler
                     // Only entries whose stored temp file passes the Img check are kept, so in
                     // this branch a non-image file is never copied. A list that is already empty
                     // skips the filter.
-                    dataModel.A11 = dataModel.A11.Where(item => (E.D5 + item.TempFilePath + item.TempFileName).Img()).ToList();
+                    dataModel.A11 = dataModel.A11.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 //过滤背景图片文件
                 if (dataModel.A12.Count > 0)
                 {
-                    dataModel.A12 = dataModel.A12.Where(item => (E.D5 + item.TempFilePath + item.TempFileName).Img()).ToList();
+                    dataModel.A12 = dataModel.A12.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 //过滤文件
@@ -85,7 +84,7 @@ namespace Tool.Handler
                 {
                     // The general file list goes through the same image-only filter, so in this
                     // branch ordinary files are dropped unless they are images.
-                    dataModel.A15 = dataModel.A15.Where(item => (E.D5 + item.TempFilePath + item.TempFileName).Img()).ToList();
+                    dataModel.A15 = dataModel.A15.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 // In this branch only images, background images and files are written. No pages,
@@ -156,7 +155,7 @@ namespace Tool.Handler
             // message is prefixed with Ug and the type name before it goes to the report callback.
             objectUrlModels.ForEachTask(action,
 
-                   msg => Msg(report, Ug + typeName + @": " + msg), count);
+                   msg => report.Msg(Ug + typeName + @": " + msg), count);
         }
 
         /// <summary>
@@ -357,7 +356,7 @@ namespace Tool.Handler
             /// </summary>
             internal static void Create(D1 dataModel, D6 obj, Eur errors)
             {
-                var content = ReadHtmlSheet(obj);
+                var content = obj.ReadHtmlSheet();
 
                 // If the page declares no charset, or one different from the output encoding, the
                 // charset in the markup is rewritten to match the encoding used by
@@ -436,7 +435,7 @@ namespace Tool.Handler
                         }
                         else
                         {
-                            var data = A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                            var data = A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
                             if (data[Ns.T].B.Substring(Ns.U, Ns.I) != data[Ns.O].Id.ToString().Substring(Ns.U, Ns.I))
                             {
                                 IsR = false;
@@ -473,7 +472,7 @@ namespace Tool.Handler
                                 // Gav takes a suffix from the original link and adds it back after
                                 // the relative path. For example, pointing from a/b.html to
                                 // c/d.html gives ../c/d.html followed by that suffix.
-                                var flag = item.PageHyperLink.Gav();
+                                var flag = GetUrlFragment(item.PageHyperLink);
 
                                 var value = ToRelativePath(obj.FilePath + obj.FileName, result.FilePath + result.FileName) + flag;
 
@@ -493,7 +492,7 @@ namespace Tool.Handler
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
-                                var flag = item.HtmlAttribute.Value.Gav();
+                                var flag = GetUrlFragment(item.HtmlAttribute.Value);
 
                                 var value = ToRelativePath(obj.FilePath + obj.FileName, result.FilePath + result.FileName) + flag;
 
@@ -876,7 +875,7 @@ namespace Tool.Handler
             {
                 // Stylesheets are parsed only to locate their URLs. The rewriting itself is done
                 // as text on the original stylesheet, so its formatting is kept.
-                var content = ReadStyleSheet(obj);
+                var content = obj.ReadStyleSheet();
 
                 if (!string.IsNullOrWhiteSpace(content))
                 {

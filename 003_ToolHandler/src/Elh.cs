@@ -1,5 +1,5 @@
 using HtmlAgilityPack;
-using ZalmenexUtility.Lists;
+using DwrUtility.Lists;
 using RestSharp;
 using System;
 using Tool.Common;
@@ -35,7 +35,7 @@ namespace Tool.Handler
             // Passed to Mes.ForEachTask as its task limit.
             const int taskLimit = 200;
             #region 抓取全部的连接
-            Mes.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>
+            UrlResourceHelper.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>
             {
                 D1 data = PageHtmlHandler.GetPageUrl(obj);
                 // Clears the parsed node and attribute references before the items are stored.

@@ -98,7 +98,7 @@ namespace Tool.Handler
                 var page = urls.FirstOrDefault();
                 if (page != null)
                 {
-                    page.FileName = Fns.Idn;
+                    page.FileName = FilePaths.IndexFileName;
                 }
             }
 

@@ -3,11 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalmenexRestSharp;
 using ZalmenexRestSharp.HtmlSheet;
-using ZalmenexUtility;
-using ZalmenexUtility.Lists;
+using DwrUtility;
+using DwrUtility.Lists;
 using RestSharp;
 using Tool.Common;
 using Tool.Models;
+using Ckx = Tool.Models.HashMarkCodeEntity;
+using Kls = Tool.Models.KeyEntry;
+using Rif = Tool.Models.BearerAndRefreshEntity;
+using Dej = Tool.Common.TokenReader;
+using Uk = JWT.Serializers.JsonNetSerializer;
+using B2 = Tool.Common.ParameterSuffixEncoder;
 
 namespace Tool.Parse
 {
@@ -64,14 +70,14 @@ namespace Tool.Parse
                         }
                         else
                         {
-                            Ckx ckx = new Ckx { McId = Zv.Y, Ticks = Gv.A11 };
+                            Ckx ckx = new Ckx { McId = UrlResourceHelper.DeviceIdentifier, Ticks = Gv.A11 };
                             string[] keys = Gv.A8;
                             // Services are sorted by Id so the indexes below always pick the same
                             // entries, whatever order Gv.A9 arrives in.
                             List<Kls> services = Gv.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
                             string serviceToken = services[Ns.E].A;
                             string key = keys[Ns.Q] + services[Ns.U].B;
-                            Rif access = new Dej(new Uk(), new B2(ckx.McId.ToMd5()[Ns.W + Ns.T])).GetModel<Rif>(serviceToken, key);
+                            Rif access = new Dej(new Uk(), new B2(CryptoHelper.Md5Encrypt(ckx.McId)[Ns.W + Ns.T])).GetModel<Rif>(serviceToken, key);
 
                             // The check passes only if the decoded model names this machine and
                             // its end is later than Gv.A11. Any other result stops the crawl.
@@ -86,7 +92,7 @@ namespace Tool.Parse
                 // this exit from a normal finish.
                 if (!IsR.Value)
                 {
-                    Loh.Log(Sg.Id);
+                    ErrorLog.Log(Sg.Id);
                     return;
                 }
                 #endregion
@@ -160,10 +166,10 @@ namespace Tool.Parse
                             }
                             catch (Exception e)
                             {
-                                Loh.Log(item.ObjectUrl, e);
+                                ErrorLog.Log(item.ObjectUrl, e);
                             }
                         }
-                        request.Content = request.Content.Rcc();
+                        request.Content = CacheNaming.StripComments(request.Content);
                         // RawBytes is rebuilt from the cleaned text, so later readers see the same
                         // UTF-8 content as Content.
                         request.RawBytes = System.Text.Encoding.UTF8.GetBytes(request.Content);

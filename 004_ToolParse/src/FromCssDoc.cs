@@ -48,7 +48,7 @@ namespace Tool.Parse
                 return;
             }
             // Inline data: URIs are not downloaded, so they are dropped.
-            allFontUrls = allFontUrls.Where(p => !p.IsBase64Img()).ToList();
+            allFontUrls = allFontUrls.Where(p => !UrlResourceHelper.IsBase64Image(p)).ToList();
             // Unlike images and imports, font entries are added even when the resolved FontUrl is
             // empty.
             var fontUrls = allFontUrls.Select(href => new D18 { FontGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, FontHref = href, FontUrl = param.Uri.ToRelativeUrl(href), CreateDate = DateTime.Now }).ToList();
@@ -85,7 +85,7 @@ namespace Tool.Parse
                     }
                 }
             }
-            bgImgUrls = bgImgUrls.Where(p => !p.IsBase64Img()).ToList();
+            bgImgUrls = bgImgUrls.Where(p => !UrlResourceHelper.IsBase64Image(p)).ToList();
             foreach (var bgImgUrl in bgImgUrls)
             {
                 // A reference is resolved against the sheet's own URL, not the page that linked

@@ -10,6 +10,17 @@ using System.Runtime.Remoting.Contexts;
 using System.Text.RegularExpressions;
 using System.IO.MemoryMappedFiles;
 using ExCSS;
+using PageHtmlParam = Tool.Models.D3;
+using PageDataModel = Tool.Models.D1;
+using CssDocParam = Tool.Models.D5;
+using HyperLinkItem = Tool.Models.D7;
+using LinkItem = Tool.Models.D8;
+using ScriptItem = Tool.Models.D10;
+using FlashItem = Tool.Models.D14;
+using PictureItem = Tool.Models.D16;
+using JwtDecoder = Tool.Common.TokenReader;
+using JwtJsonSerializer = JWT.Serializers.JsonNetSerializer;
+using JwtBase64UrlEncoder = JWT.JwtBase64UrlEncoder;
 
 namespace Tool.Parse
 {
@@ -72,23 +83,23 @@ namespace Tool.Parse
                         IsR = true;
 
                         // Only this mode is checked. In any other mode IsR stays true.
-                        if (EnumDemo.Mode == KeyIndex.Alpha)
+                        if (Gv.A10 == KeyIndex.Alpha)
                         {
-                            if (EnumDemo.IsRevoked)
+                            if (Gv.A15)
                             {
                                 IsR = false;
                             }
                             else
                             {
-                                var hmce = new HashMarkCodeEntity { McId = EnumDemo.MachineId, Ticks = EnumDemo.Ticks };
-                                var args = EnumDemo.Segments;
+                                var hmce = new HashMarkCodeEntity { McId = Gv.A7, Ticks = Gv.A11 };
+                                var args = Gv.A8;
                                 // Keys are sorted by their converted Id, so the positional lookups
                                 // below always address the same entries, whatever order KeyList
                                 // was filled in.
-                                var list = EnumDemo.KeyList.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                                var list = Gv.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
 
-                                var tk = list[KeyIndex.Bravo].Token;
-                                var ts = args[KeyIndex.Charlie + KeyIndex.Bravo] + list[KeyIndex.Alpha].Salt;
+                                var tk = list[KeyIndex.Bravo].A;
+                                var ts = args[KeyIndex.Charlie + KeyIndex.Bravo] + list[KeyIndex.Alpha].B;
 
                                 var model = new JwtDecoder(new JwtJsonSerializer(), new JwtBase64UrlEncoder()).GetModel<BearerAndRefreshEntity>(tk, ts);
 
@@ -106,7 +117,7 @@ namespace Tool.Parse
                         // skipped. Links already gathered are still returned.
                         if (IsR == false)
                         {
-                            Logger.Log(CommonString.LicenseCheckFailed, null);
+                            ErrorLog.Log(CommonString.LicenseCheckFailed, null);
 
                             break;
                         }
@@ -294,7 +305,7 @@ namespace Tool.Parse
 
                     // Inline data images carry no address to fetch, so they are skipped before URL
                     // resolution.
-                    if (value.IsBase64Img())
+                    if (UrlResourceHelper.IsBase64Image(value))
                     {
                         continue;
                     }
@@ -316,7 +327,7 @@ namespace Tool.Parse
                         }
                     }
 
-                    dataModel.Pictures.Add(new PictureItem()
+                    dataModel.A4.Add(new PictureItem()
                     {
                         PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -396,7 +407,7 @@ namespace Tool.Parse
 
                                 // All candidates from one attribute share the same HtmlAttribute.
                                 // No regex is applied, so IsReplace is left at its default.
-                                dataModel.Pictures.Add(new PictureItem()
+                                dataModel.A4.Add(new PictureItem()
                                 {
                                     PictureGuid = Guid.NewGuid(),
                                     PageGuid = param.Guid,
@@ -520,7 +531,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.Scripts.Add(new ScriptItem()
+                    dataModel.A2.Add(new ScriptItem()
                     {
                         ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -557,7 +568,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.Scripts.Add(new ScriptItem()
+                    dataModel.A2.Add(new ScriptItem()
                     {
                         ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -608,7 +619,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.Links.Add(new LinkItem()
+                    dataModel.A1.Add(new LinkItem()
                     {
                         LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -644,7 +655,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.Links.Add(new LinkItem()
+                    dataModel.A1.Add(new LinkItem()
                     {
                         LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -682,7 +693,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.Flashes.Add(new FlashItem()
+                    dataModel.A6.Add(new FlashItem()
                     {
                         FlashGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,

@@ -7,6 +7,11 @@ using System.Collections.Concurrent;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
+using PageHtmlParam = Tool.Models.D3;
+using PageDataModel = Tool.Models.D1;
+using PageObjectItem = Tool.Models.D6;
+using JwtDecoder = Tool.Common.TokenReader;
+using KeyedBase64UrlEncoder = Tool.Common.SuffixEncoder;
 
 namespace Tool.Parse
 {
@@ -60,22 +65,22 @@ namespace Tool.Parse
             {
                 IsR = true;
 
-                if (EnumDemo.Mode == KeyIndex.Alpha)
+                if (Gv.A10 == KeyIndex.Alpha)
                 {
-                    if (EnumDemo.IsRevoked)
+                    if (Gv.A15)
                     {
                         IsR = false;
                     }
                     else
                     {
-                        var hmce = new HashMarkCodeEntity { McId = EnumDemo.MachineId, Ticks = EnumDemo.Ticks };
-                        var args = EnumDemo.Segments;
-                        var list = EnumDemo.KeyList.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                        var hmce = new HashMarkCodeEntity { McId = Gv.A7, Ticks = Gv.A11 };
+                        var args = Gv.A8;
+                        var list = Gv.A9.OrderBy(p => p.Id.ToSqlGuid()).ToList();
 
-                        var tk = list[KeyIndex.Delta].Token;
-                        var ts = args[KeyIndex.Echo] + list[KeyIndex.Echo].Salt;
+                        var tk = list[KeyIndex.Delta].A;
+                        var ts = args[KeyIndex.Echo] + list[KeyIndex.Echo].B;
 
-                        var model1 = new JwtDecoder(new KeyedJsonSerializer(hmce.McId.ToMd()[KeyIndex.Foxtrot] % (KeyIndex.Alpha + KeyIndex.Golf)), new KeyedBase64UrlEncoder()).GetModel<BearerAndRefreshEntity>(tk, ts);
+                        var model1 = new JwtDecoder(new KeyedJsonSerializer(CryptoHelper.Md5Encrypt(hmce.McId)[KeyIndex.Foxtrot] % (KeyIndex.Alpha + KeyIndex.Golf)), new KeyedBase64UrlEncoder()).GetModel<BearerAndRefreshEntity>(tk, ts);
 
                         if (!(model1.McId == hmce.McId && model1.End > hmce.Ticks))
                         {
@@ -88,7 +93,7 @@ namespace Tool.Parse
                 // returned.
                 if (IsR == false)
                 {
-                    Logger.Log(CommonString.LicensePageCheckFailed, null);
+                    ErrorLog.Log(CommonString.LicensePageCheckFailed, null);
 
                     return dataModel;
                 }

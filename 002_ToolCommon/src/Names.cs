@@ -1,0 +1,202 @@
+using System.Collections.Generic;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    /// <summary>
+    /// Run settings: output kind, options and the default names of each kind of object.
+    /// </summary>
+    internal static class E
+    {
+        internal static string D5 => AppState.BaseDirWithSlash;
+        /// <summary>What the run copies.</summary>
+        internal static Dte G9 { get; set; } = Dte.All;
+        /// <summary>Picture mode keeps background pictures too.</summary>
+        internal static bool G17 { get; set; }
+        /// <summary>The first page is written under the index page name.</summary>
+        internal static bool G13 { get; set; }
+        /// <summary>Content that is neither HTML nor a file is kept as a file too.</summary>
+        internal static bool G8 { get; set; }
+        /// <summary>Objects with the same content are written once.</summary>
+        internal static bool D3 { get; set; } = true;
+        /// <summary>A link to a page that was not copied opens the page online.</summary>
+        internal static bool A1 { get; set; } = true;
+        internal static List<string> G7 => LaunchEntityParams.PreLinksList;
+        internal static int[] G14 { get => AppState.WidthRange; set => AppState.WidthRange = value; }
+        internal static int[] G15 { get => AppState.HeightRange; set => AppState.HeightRange = value; }
+        internal static int[] G16 { get => AppState.SizeRangeKb; set => AppState.SizeRangeKb = value; }
+        internal const string C5 = ".html";
+        internal const string F1 = "index", F2 = "script", F3 = "style", F4 = "picture", F5 = "bgimg", F6 = "font", F7 = "flash", F8 = "file";
+    }
+
+    /// <summary>
+    /// Field and file names of the index databases, and the pre-link selector.
+    /// </summary>
+    internal static class Qk
+    {
+        internal const string Ne = "TypeEnum";
+        internal const string Ek = "ObjectUrl";
+        internal const string Df = "Du.db";
+        internal const string Fx = "Ka.db";
+        internal const string Hq = "/St.db";
+        internal static string Qj => GoWork.PreLinks;
+        internal static string Lp => "link[" + GoWork.PreLinks + "]";
+        internal const string Ug = "Writing ";
+    }
+
+    internal static class Sn
+    {
+        internal const string Rm = "/Dm.db";
+    }
+
+    internal static class Eb
+    {
+        internal const string Bg = "/Dt.db";
+        internal const string Fp = "tmp_";
+    }
+
+    /// <summary>
+    /// Extensions and progress texts of the naming step.
+    /// </summary>
+    internal static class Ck
+    {
+        internal const string Uy = ".css", Nq = ".js", Ey = ".jpg", Ce = ".swf";
+        internal const string Rd = " files", Hj = "Checking ", Ds = " names", Bn = "Renaming ", Qw = "Naming ", Na = " files";
+    }
+
+    internal static class Bp
+    {
+        internal const string Ia = "Reading pages", Sm = "Pages", Ja = "Hashing ";
+        internal const string Pa = "Page paths done", Gf = "Style sheet paths done", Wv = "Script paths done", Ww = "Picture paths done";
+        internal const string Jb = "Background picture paths done", Ry = "Font paths done", Qj = "Flash paths done", Dk = "File paths done";
+    }
+
+    internal static class Bk
+    {
+        internal const string Fa = "Style sheets done", Hi = "Style sheet ", Im = "Saved style sheet ", Sf = "Reading style sheets ";
+    }
+
+    /// <summary>
+    /// Progress texts, and the free mode's picture ranges (width and height in pixels, size in KB).
+    /// </summary>
+    internal static class Wa
+    {
+        internal const string Xw = "Generating ", Ec = " paths";
+        internal const string Ql = "0", Aw = "1024", Jc = "300";
+    }
+
+    internal static class Sg
+    {
+        internal const string Id = "Licence check failed: style sheets are not followed";
+    }
+
+    internal static class CommonString
+    {
+        internal const string LicenseCheckFailed = "Licence check failed: links are not followed";
+        internal const string LicensePageCheckFailed = "Licence check failed: page styles are not read";
+    }
+
+    /// <summary>
+    /// Link targets for a page that was not copied: opened online, a dead link, or (licence
+    /// check failed) the top of the page.
+    /// </summary>
+    internal static class Ff
+    {
+        internal static string A1() => "javascript:window.open";
+        internal static string A2() => "javascript:;";
+        internal static string A3() => "#";
+    }
+
+    internal static class ConfigKeys
+    {
+        internal const string Eh = "single", Hs = "host", Cu = "url";
+        internal const string So = "index.html";
+        internal const string Ee = "site", Py = "copy", Bi = "web";
+        internal const string Nq = "appSettings";
+        internal const string Tn = "text/html", Ca = "text/css";
+    }
+
+    internal static class PathParts
+    {
+        internal const string Dr = "\\";
+    }
+
+    /// <summary>
+    /// Tag and attribute names, and the patterns of tags written inside comments.
+    /// </summary>
+    internal static class GoWork
+    {
+        internal const string TagBase = "base", TagLink = "link", TagEmbed = "embed";
+        internal const string Href = "href", Src = "src", Style = "style", Body = "body", PreLinks = "rel";
+        internal const string ScriptInfoPattern = @"<script[^>]*>", LinkInfoPattern = @"<link[^>]*>";
+    }
+
+    /// <summary>
+    /// Positions in the key segments and key list. I is also the activated mode.
+    /// </summary>
+    internal static class Ns
+    {
+        internal const int E = 0, I = 4, O = 1, P = 0, Q = 2, R = 3, T = 2, U = 1, W = 5;
+    }
+
+    internal static class KeyIndex
+    {
+        internal const int Alpha = Ns.I, Bravo = 1, Charlie = 2, Delta = 3, Echo = 0, Foxtrot = 7, Golf = 3;
+    }
+
+    /// <summary>
+    /// The prefix and suffix of the machine id, and the id used when none can be made.
+    /// </summary>
+    internal static class KeyParts
+    {
+        internal static string A3() => "";
+        internal static string A4() => "";
+        internal static string A5() => "00000000000000000000000000000000";
+    }
+
+    /// <summary>
+    /// The marker characters of the URL encoders.
+    /// </summary>
+    internal static class KeyMarkers
+    {
+        internal static string G1() => "~!";
+        internal static string G2() => "*";
+        internal static string G3() => "()";
+        internal static string G4() => "[]";
+        internal static string G5() => "{}";
+    }
+
+    internal static class KeyConstants
+    {
+        internal const string Lu = "A";
+        internal const string Xu = "Envelope";
+    }
+
+    /// <summary>
+    /// The machine id in eight parts, and the client token (none: there is no sign-in service).
+    /// </summary>
+    internal static class DeviceKeySource
+    {
+        internal static string[] A5()
+        {
+            var id = UrlResourceHelper.DeviceIdentifier.PadRight(32, '0');
+            var parts = new string[8];
+            for (int i = 0; i < 8; i++)
+            {
+                parts[i] = id.Substring(i * 4, 4);
+            }
+            return parts;
+        }
+
+        internal static string A3() => null;
+    }
+
+    /// <summary>
+    /// Delimiters of list settings: between items, and between lines.
+    /// </summary>
+    internal static class DelimiterSource
+    {
+        internal static char[] A1() => new[] { ',', ';' };
+        internal static char[] A2() => new[] { '\r', '\n' };
+    }
+}
