@@ -106,7 +106,8 @@ namespace ExCSS
     {
         public StyleSheet Parse(string css)
         {
-            var sheet = new V4.StylesheetParser().Parse(css ?? "");
+            // ExCSS 2 passed over stray semicolons between rules; ExCSS 4 would drop the next rule.
+            var sheet = new V4.StylesheetParser().Parse(Regex.Replace(css ?? "", @"(^|\})\s*;+", "$1"));
             var result = new StyleSheet();
             result.ImportDirectives.AddRange(sheet.ImportRules.Select(r => new ImportRule { Href = r.Href }));
             foreach (var rule in sheet.StyleRules.OfType<V4.IStyleRule>())
