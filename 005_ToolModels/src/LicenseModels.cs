@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MassTransit;
 
 namespace Tool.Models
 {
@@ -72,11 +73,11 @@ namespace Tool.Models
     }
 
     /// <summary>
-    /// A stored licence code (K) and its salt (S).
+    /// A stored licence code (K) and its salt (S). Ids are NewIds, which rise with the clock.
     /// </summary>
     internal class D23 : IId
     {
-        public Guid Id { get; set; }
+        public Guid Id { get; set; } = NewId.NextGuid();
         public string K { get; set; }
         public string S { get; set; }
     }
@@ -86,7 +87,7 @@ namespace Tool.Models
     /// </summary>
     internal class D24 : IId
     {
-        public Guid Id { get; set; }
+        public Guid Id { get; set; } = NewId.NextGuid();
         public long A { get; set; }
     }
 

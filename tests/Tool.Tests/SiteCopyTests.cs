@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Tool.Common;
+using Tool.DataAccess;
+using Tool.Handler;
+using Tool.Models;
+using Tool.Parse;
+using Xunit;
+
+namespace Tool.Tests
+{
+    public class SiteCopyTests
+    {
+        internal static TestSite Site()
+        {
+            return new TestSite()
+                .Add("/", "text/html; charset=utf-8", @"<html><head><title>Home</title>
+<link rel=""stylesheet"" href=""css/site.css""><script src=""js/app.js""></script></head>
+<body><img src=""img/a.png"" srcset=""img/a.png 1x, img/b.png 2x"">
+<a href=""sub/page.html#top"">Sub</a> <a href=""files/doc.pdf"">Doc</a> <a href=""http://example.invalid/out.html"">Out</a></body></html>")
+                .Add("/sub/page.html", "text/html", @"<html><head><base href=""../""><link rel=""stylesheet"" href=""css/site.css""></head>
+<body><a id=""top"" href=""./"">Home</a><img src=""img/a.png""><a href=""sub/deep.html"">Deep</a></body></html>")
+                .Add("/sub/deep.html", "text/html", "<html><body>Deep</body></html>")
+                .Add("/css/site.css", "text/css", "@import url(\"more.css\");\nbody{background:url(../img/bg.png)}\n@font-face{font-family:F;src:url(\"../fonts/f.woff2\") format(\"woff2\")}")
+                .Add("/css/more.css", "text/css", ".x{background-image:url('../img/more.png')}")
+                .Add("/js/app.js", "application/javascript", "var a = 1;")
+                .Add("/img/a.png", "image/png", TestSite.Png(4, 4, Color.Red))
+                .Add("/img/b.png", "image/png", TestSite.Png(8, 8, Color.Red))
+                .Add("/img/bg.png", "image/png", TestSite.Png(2, 2, Color.Blue))
+                .Add("/img/more.png", "image/png", TestSite.Png(3, 3, Color.Green))
+                .Add("/fonts/f.woff2", "font/woff2", "wOF2")
+                .Add("/files/doc.pdf", "application/pdf", "%PDF-1.4");
+        }
+
+        [Fact]
+        public void StartCopiesASiteWithRelativeLinks()
+        {
+            using (var site = Site())
+            {
+                var folder = TestSite.Run("--OutputFolder=" + TestSite.OutputRoot(), site.Url).Single();
+
+                foreach (var file in new[] { "index.html", "sub/page.html", "sub/deep.html", "css/site.css", "css/more.css", "js/app.js", "img/a.png", "img/b.png", "img/bg.png", "img/more.png", "fonts/f.woff2", "files/doc.pdf" })
+                {
+                    Assert.True(File.Exists(Path.Combine(folder, file)), file);
+                }
+                var index = File.ReadAllText(Path.Combine(folder, "index.html"));
+                Assert.Contains(@"href=""css/site.css""", index);
+                Assert.Contains(@"src=""js/app.js""", index);
+                Assert.Contains(@"srcset=""img/a.png 1x, img/b.png 2x""", index);
+                Assert.Contains(@"href=""sub/page.html#top""", index);
+                Assert.Contains(@"href=""files/doc.pdf""", index);
+                Assert.Contains("http://example.invalid/out.html", index);
+                var page = File.ReadAllText(Path.Combine(folder, "sub/page.html"));
+                Assert.DoesNotContain("<base", page);
+                Assert.Contains(@"href=""../css/site.css""", page);
+                Assert.Contains(@"href=""../index.html""", page);
+                Assert.Contains(@"href=""deep.html""", page);
+                var css = File.ReadAllText(Path.Combine(folder, "css/site.css"));
+                Assert.Contains("url(../img/bg.png)", css);
+                Assert.Contains("url(\"../fonts/f.woff2\")", css);
+            }
+        }
+
+        /// <summary>
+        /// Points the program's temp index at a new folder for the given hosts.
+        /// </summary>
+        internal static void NewTask(params string[] urls)
+        {
+            AppState2.TempSaveDir = "test-cache/" + Guid.NewGuid().ToString("N");
+            AppState2.HostLookup.Clear();
+            AppState2.HostLookup.UnionWith(urls.Select(u => new Uri(u).Authority));
+            Directory.CreateDirectory(E.D5 + AppState2.TempSaveDir);
+        }
+
+        [Fact]
+        public void CrawlStopsAtTheDepthLimit()
+        {
+            using (var site = Site())
+            {
+                NewTask(site.Url);
+                AppState.MaxDepth = 1;
+                CrawlHandler.Crawl(new List<string> { site.Url }, null);
+
+                var urls = new DtDa().GetList<D6>().Select(p => p.ObjectUrl.Substring(site.Url.Length)).OrderBy(p => p);
+                Assert.Equal(new[] { "", "files/doc.pdf", "sub/page.html" }, urls);
+                Assert.Equal(2, new DtDa().GetList<D6>().Single(p => p.ObjectUrl.EndsWith(".pdf")).FileCustomType);
+            }
+        }
+
+        [Fact]
+        public void HyperLinksAreFilteredByDomainExclusionAndInclusion()
+        {
+            NewTask("http://site.test/");
+            var page = ParseTests.SavePage("http://site.test/", @"<a href=""a/one.html"">1</a><a href=""b/two.html"">2</a>
+<a href=""mailto:x@site.test"">m</a><a href=""http://other.test/three.html"">3</a>");
+            Func<bool, List<string>> links = all => FromPageHtml.GetHyperLinkUrl(all, new D3 { Doc = page.ReadHtmlSheet().AsHtmlDocument(), ResUri = new Uri(page.ObjectUrl) }, true, true)
+                .Select(p => p.PageHyperLinkToUrl).ToList();
+            try
+            {
+                Assert.Equal(new[] { "http://site.test/a/one.html", "http://site.test/b/two.html" }, links(false));
+                Assert.Equal(3, links(true).Count);
+                LaunchEntityParams.ExclusionList = new List<string> { "/a/" };
+                Assert.Equal(new[] { "http://site.test/b/two.html" }, links(false));
+                LaunchEntityParams.ExclusionList = new List<string>();
+                LaunchEntityParams.IncludeList = new List<string> { "one" };
+                Assert.Equal(new[] { "http://site.test/a/one.html" }, links(false));
+            }
+            finally
+            {
+                LaunchEntityParams.ExclusionList = new List<string>();
+                LaunchEntityParams.IncludeList = new List<string>();
+            }
+        }
+
+        [Fact]
+        public void ScriptNamesClashByContentAndSameContentIsWrittenOnce()
+        {
+            NewTask("http://h.test/");
+            // Names are cut to 32 characters, so the first two clash.
+            var name32 = "http://h.test/" + new string('x', 32);
+            var scripts = new Dictionary<string, string> { { name32 + "1.js", "a" }, { name32 + "2.js", "b" }, { "http://h.test/copy.js", "a" } };
+            var path = AppState2.TempSaveDir + "/3/";
+            Directory.CreateDirectory(E.D5 + path);
+            foreach (var s in scripts)
+            {
+                var name = Guid.NewGuid().ToString("N");
+                File.WriteAllText(E.D5 + path + name, s.Value);
+                new DuDa().InsertBulk(new List<D10> { new D10 { ScriptUrl = s.Key } });
+                new DmDa().InsertBulk(new List<D33> { new D33 { Url = s.Key, TempPathName = path, TempFileName = name, TypeEnum = (int)TypeEnum.Scriipt } });
+            }
+
+            Gpnh.GenerateScriptPathName(null, new Eur { Scriipt = new List<Eum>() });
+
+            var names = new DuDa().GetList<D11>().ToDictionary(p => p.ObjectUrl, p => p.FilePath + p.FileName);
+            Assert.Equal("/" + new string('x', 32) + ".js", names[name32 + "1.js"]);
+            Assert.Equal("/" + new string('x', 32) + "1.js", names[name32 + "2.js"]);
+            Assert.Equal("/" + new string('x', 32) + ".js", names["http://h.test/copy.js"]);
+        }
+    }
+}
