@@ -214,7 +214,7 @@ namespace Tool.Common
         }
         public byte[] Decode(string input)
         {
-            if (input.First() != C[1] && input.Last() != C[0])
+            if (input.First() != C[1] || input.Last() != C[0])
             {
                 return null;
             }

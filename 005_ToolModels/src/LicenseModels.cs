@@ -43,9 +43,10 @@ namespace Tool.Models
     }
 
     /// <summary>
-    /// A session token's payload: the machine it was issued to and when it ends (ticks).
+    /// A session token's payload: the machine it was issued to and when it ends (ticks). A value
+    /// type, so that a token that cannot be read gives an empty payload that fails every check.
     /// </summary>
-    internal class BearerAndRefreshEntity
+    internal struct BearerAndRefreshEntity
     {
         public string McId { get; set; }
         public long End { get; set; }
