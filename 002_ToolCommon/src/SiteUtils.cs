@@ -32,7 +32,8 @@ namespace Tool.Common
             }
             try
             {
-                Bitmap _bitmap = new Bitmap(p);
+                // Read through File, which maps Windows paths under Mono; Bitmap(path) does not.
+                Bitmap _bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(p)));
                 int _w = _bitmap.Width;
                 int _h = _bitmap.Height;
                 int _s = GetFileSizeKb(p);

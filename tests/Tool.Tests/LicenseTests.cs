@@ -46,6 +46,7 @@ namespace Tool.Tests
         public void ForgedSessionStopsTheCrawlSteps()
         {
             SiteCopyTests.NewTask("http://site.test/");
+            Gv.A7 = UrlResourceHelper.DeviceIdentifier;
             Gv.A10 = Ns.I;
             Gv.A8 = Enumerable.Range(0, 6).Select(i => "segment" + i).ToArray();
             Gv.A9 = Enumerable.Range(0, 5).Select(i => new KeyEntry { Id = Guid.NewGuid(), A = "e30.e30.sig", B = "salt" + i }).ToList();
