@@ -12,7 +12,7 @@ namespace Tool.DataAccess
         {
             try
             {
-                // Cks.All runs before the mappings. If it throws, none of the Ignore mappings
+                // KeySetup.All runs before the mappings. If it throws, none of the Ignore mappings
                 // below are registered, and the error is swallowed.
                 KeySetup.All();
 
