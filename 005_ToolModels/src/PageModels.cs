@@ -77,17 +77,24 @@ namespace Tool.Models
     }
 
     /// <summary>
-    /// A style sheet reference: LinkType 1 a link element, 2 a link inside a comment.
+    /// A reference read from a page (or a sheet): the page it stands in and when it was read.
     /// </summary>
-    internal class D8 : IDb
+    internal abstract class PageReference : IDb
     {
         public int Id { get; set; }
-        public Guid LinkGuid { get; set; }
         public Guid PageGuid { get; set; }
         public string PageUrl { get; set; }
+        public DateTime CreateDate { get; set; }
+    }
+
+    /// <summary>
+    /// A style sheet reference: LinkType 1 a link element, 2 a link inside a comment.
+    /// </summary>
+    internal class D8 : PageReference
+    {
+        public Guid LinkGuid { get; set; }
         public string LinkHref { get; set; }
         public string LinkUrl { get; set; }
-        public DateTime CreateDate { get; set; }
         public HtmlAttribute HtmlAttribute { get; set; }
         public HtmlNode HtmlNode { get; set; }
         public int LinkType { get; set; }
@@ -104,15 +111,11 @@ namespace Tool.Models
     /// <summary>
     /// A script reference: ScriptType 1 a script element, 2 a script inside a comment.
     /// </summary>
-    internal class D10 : IDb
+    internal class D10 : PageReference
     {
-        public int Id { get; set; }
         public Guid ScriptGuid { get; set; }
-        public Guid PageGuid { get; set; }
-        public string PageUrl { get; set; }
         public string ScriptHref { get; set; }
         public string ScriptUrl { get; set; }
-        public DateTime CreateDate { get; set; }
         public HtmlAttribute HtmlAttribute { get; set; }
         public HtmlNode HtmlNode { get; set; }
         public int ScriptType { get; set; }
@@ -124,15 +127,11 @@ namespace Tool.Models
         public Guid ScriptUrlGuid { get; set; }
     }
 
-    internal class D12 : IDb
+    internal class D12 : PageReference
     {
-        public int Id { get; set; }
         public Guid BgImgGuid { get; set; }
-        public Guid PageGuid { get; set; }
-        public string PageUrl { get; set; }
         public string BgImgHref { get; set; }
         public string BgImgUrl { get; set; }
-        public DateTime CreateDate { get; set; }
     }
 
     internal class D13 : DbObject
@@ -140,15 +139,11 @@ namespace Tool.Models
         public Guid BgImgUrlGuid { get; set; }
     }
 
-    internal class D14 : IDb
+    internal class D14 : PageReference
     {
-        public int Id { get; set; }
         public Guid FlashGuid { get; set; }
-        public Guid PageGuid { get; set; }
-        public string PageUrl { get; set; }
         public string FlashHref { get; set; }
         public string FlashUrl { get; set; }
-        public DateTime CreateDate { get; set; }
         public HtmlAttribute HtmlAttribute { get; set; }
     }
 
@@ -157,15 +152,11 @@ namespace Tool.Models
         public Guid FlashUrlGuid { get; set; }
     }
 
-    internal class D16 : IDb
+    internal class D16 : PageReference
     {
-        public int Id { get; set; }
         public Guid PictureGuid { get; set; }
-        public Guid PageGuid { get; set; }
-        public string PageUrl { get; set; }
         public string PictureHref { get; set; }
         public string PictureUrl { get; set; }
-        public DateTime CreateDate { get; set; }
         public bool IsSrcSet { get; set; }
         public HtmlAttribute HtmlAttribute { get; set; }
         public bool IsReplace { get; set; }
@@ -176,15 +167,11 @@ namespace Tool.Models
         public Guid PictureUrlGuid { get; set; }
     }
 
-    internal class D18 : IDb
+    internal class D18 : PageReference
     {
-        public int Id { get; set; }
         public Guid FontGuid { get; set; }
-        public Guid PageGuid { get; set; }
-        public string PageUrl { get; set; }
         public string FontHref { get; set; }
         public string FontUrl { get; set; }
-        public DateTime CreateDate { get; set; }
     }
 
     internal class D19 : DbObject
