@@ -25,6 +25,7 @@ namespace Tool.DataAccess
         /// </summary>
         protected T Db<T>(Func<LiteDatabase, T> func)
         {
+            lock (BaseDb.Lock)
             using (var db = new LiteDatabase(new ConnectionString(ConnString) { Connection = ConnectionType.Shared }))
             {
                 return func.Invoke(db);
@@ -32,6 +33,7 @@ namespace Tool.DataAccess
         }
         protected void Db(Action<LiteDatabase> action)
         {
+            lock (BaseDb.Lock)
             using (var db = new LiteDatabase(new ConnectionString(ConnString) { Connection = ConnectionType.Shared }))
             {
                 action.Invoke(db);

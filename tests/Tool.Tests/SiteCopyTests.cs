@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DwrUtility.Lists;
 using Tool.Common;
 using Tool.DataAccess;
 using Tool.Handler;
@@ -113,6 +114,32 @@ namespace Tool.Tests
             {
                 LaunchEntityParams.ExclusionList = new List<string>();
                 LaunchEntityParams.IncludeList = new List<string>();
+            }
+        }
+
+        [Fact]
+        public void RowsStoredFromManyTasksAtOnceAreAllKept()
+        {
+            var mapper = LiteDB.BsonMapper.Global;
+            try
+            {
+                for (var round = 0; round < 10; round++)
+                {
+                    // As on a new start, the rows' type is first met by tasks that run at once.
+                    LiteDB.BsonMapper.Global = new LiteDB.BsonMapper();
+                    NewTask("http://h.test/");
+                    var urls = Enumerable.Range(0, 20).Select(i => $"http://h.test/{i}/").ToList();
+
+                    urls.ForeachAsync(url => new DuDa().InsertBulk(Enumerable.Range(0, 50).Select(j => new D11 { ObjectUrl = url + j }).ToList()));
+
+                    var rows = new DuDa().GetList<D11>();
+                    Assert.Equal(1000, rows.Select(p => p.ObjectUrl).Distinct().Count());
+                    Assert.Equal(1000, rows.Select(p => p.Id).Distinct().Count());
+                }
+            }
+            finally
+            {
+                LiteDB.BsonMapper.Global = mapper;
             }
         }
 
