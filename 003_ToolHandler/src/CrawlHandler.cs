@@ -31,8 +31,8 @@ namespace Tool.Handler
                     .ToList();
                 var stored = new List<D6>();
 
-                // Pages are kept as bytes: an HTML body as the UTF-8 text it was read as, any
-                // other body as it came.
+                // Pages are kept as bytes: an HTML body read in the charset that the response
+                // declares (header, else meta tag) and kept as UTF-8, any other body as it came.
                 pages.ForEachTask(page =>
                 {
                     var response = HttpService.GetRequest(page);
@@ -41,6 +41,7 @@ namespace Tool.Handler
                     page.FileCustomType = GetFileCustomType(response.ContentType);
                     if (page.FileCustomType == 1 && response.RawBytes != null)
                     {
+                        CssDocHandler.ReadDeclaredEncoding(response, page.ObjectUrl);
                         response.RawBytes = Encoding.UTF8.GetBytes(response.Content ?? "");
                     }
                     return response;

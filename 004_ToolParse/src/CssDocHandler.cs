@@ -154,21 +154,7 @@ namespace Tool.Parse
                     // pass through this step.
                     if (!request.Content.IsWhiteSpace() || request.GetFileType() == FileTypeEnum.Font)
                     {
-                        HtmlSheetEncodingModel responseModel = request.GetResponseEncoding();
-                        // Only a declared charset other than utf-8 triggers a re-decode of the raw
-                        // bytes. On an unknown charset the error is logged and the existing
-                        // Content is kept.
-                        if (!string.IsNullOrWhiteSpace(responseModel.ByteEncoding) && !responseModel.ByteEncoding.IsEqual(EncodingUtf8))
-                        {
-                            try
-                            {
-                                request.Content = System.Text.Encoding.GetEncoding(responseModel.ByteEncoding).GetString(request.RawBytes);
-                            }
-                            catch (Exception e)
-                            {
-                                ErrorLog.Log(item.ObjectUrl, e);
-                            }
-                        }
+                        ReadDeclaredEncoding(request, item.ObjectUrl);
                         request.Content = CacheNaming.StripComments(request.Content);
                         // RawBytes is rebuilt from the cleaned text, so later readers see the same
                         // UTF-8 content as Content.
@@ -232,5 +218,28 @@ namespace Tool.Parse
         #region 属性
         private static readonly string EncodingUtf8 = "utf-8";
         #endregion
+
+        /// <summary>
+        /// Reads the raw bytes again in the charset that the response declares (header, else
+        /// @charset or meta tag).
+        /// </summary>
+        internal static void ReadDeclaredEncoding(IRestResponse request, string url)
+        {
+            HtmlSheetEncodingModel responseModel = request.GetResponseEncoding();
+            // Only a declared charset other than utf-8 triggers a re-decode of the raw
+            // bytes. On an unknown charset the error is logged and the existing
+            // Content is kept.
+            if (!string.IsNullOrWhiteSpace(responseModel.ByteEncoding) && !responseModel.ByteEncoding.IsEqual(EncodingUtf8))
+            {
+                try
+                {
+                    request.Content = System.Text.Encoding.GetEncoding(responseModel.ByteEncoding).GetString(request.RawBytes);
+                }
+                catch (Exception e)
+                {
+                    ErrorLog.Log(url, e);
+                }
+            }
+        }
     }
 }

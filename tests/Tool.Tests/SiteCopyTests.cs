@@ -66,6 +66,26 @@ namespace Tool.Tests
             }
         }
 
+        [Fact]
+        public void PagesAreReadInTheCharsetTheirMarkupDeclares()
+        {
+            var latin = @"<html><head><meta http-equiv=""Content-Type"" content=""text/html; charset=iso-8859-1""></head><body>Café crème <a href=""gbk.html"">GBK</a></body></html>";
+            var gbk = @"<html><head><meta charset=""gbk""></head><body>中文网页</body></html>";
+            using (var site = new TestSite()
+                .Add("/", "text/html", Encoding.GetEncoding("iso-8859-1").GetBytes(latin))
+                .Add("/gbk.html", "text/html", Encoding.GetEncoding("gbk").GetBytes(gbk)))
+            {
+                var folder = TestSite.Run("--OutputFolder=" + TestSite.OutputRoot(), site.Url).Single();
+
+                var index = File.ReadAllText(Path.Combine(folder, "index.html"), Encoding.UTF8);
+                Assert.Contains("Café crème", index);
+                Assert.Contains("charset=utf-8", index);
+                var page = File.ReadAllText(Path.Combine(folder, "gbk.html"), Encoding.UTF8);
+                Assert.Contains("中文网页", page);
+                Assert.Contains(@"charset=""utf-8""", page);
+            }
+        }
+
         /// <summary>
         /// Points the program's temp index at a new folder for the given hosts.
         /// </summary>
