@@ -121,12 +121,16 @@ namespace Tool.Handler
             DaUrl.InsertBulk(dataCss.A13);
             #endregion
 
-            DaUrl.InsertBulk(allNotPageDocument);
+            // File documents never get a D21 row, so a run over a reused cache meets them again;
+            // they replace their stored row instead of being added twice.
+            DaUrl.Upserts(allNotPageDocument);
 
             // Grouping on ObjectUrl keeps one entry per address, so two documents with the same
-            // URL give a single D20 row, each with a new FileUrlGuid.
+            // URL give a single D20 row, each with a new FileUrlGuid; an address already stored by
+            // an earlier run is not added again.
+            List<string> dbFileUrls = DaUrl.GetList<D20>().Select(p => p.ObjectUrl).ToList();
             List<D20> distinct = allDocument.Where(p => (p.FileCustomType == 2 ||
-                (E.G8 && p.FileCustomType == 3))).ToDict(p => new { p.ObjectUrl }, p => p, true)
+                (E.G8 && p.FileCustomType == 3)) && !dbFileUrls.Contains(p.ObjectUrl)).ToDict(p => new { p.ObjectUrl }, p => p, true)
                 .Select(m => new D20
                 {
                     FileUrlGuid = Guid.NewGuid(),

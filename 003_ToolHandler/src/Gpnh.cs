@@ -355,7 +355,9 @@ namespace Tool.Handler
                     p.TempFileName = q.TempFileName;
                     // The extension comes from setNameExt before any path or name is generated. It
                     // is kept apart from FileName so the clash checks below compare base names; it
-                    // is appended only at the end.
+                    // is appended only at the end. A name left by an earlier run over the same
+                    // cache is cleared first, so the extension is not built on it.
+                    p.FileName = null;
                     p.FileExtensionName = setNameExt(p);
                     return p;
                 }).ToList();
@@ -416,7 +418,7 @@ namespace Tool.Handler
                 var index = 0;
                 foreach (var row in duplicates)
                 {
-                    Obe.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {index}/{duplicates.Count}");
+                    Obe.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {++index}/{duplicates.Count}");
 
                     var orders = dup.Where(p => p.FilePath.IsEqual(row.FilePath)
                         && p.FileName.IsEqual(row.FileName) && p.FileExtensionName.IsEquals(row.FileExtensionName))

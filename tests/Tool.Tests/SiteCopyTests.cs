@@ -67,6 +67,27 @@ namespace Tool.Tests
         }
 
         [Fact]
+        public void ASecondCopyThroughAReusedCacheWritesTheSameFiles()
+        {
+            using (var site = Site())
+            {
+                AppState.ScheduleOptions = DateRangeOptions.Aaa;
+                var cache = E.D5 + CacheNaming.GetCacheDirectory("127.0.0.1");
+                if (Directory.Exists(cache))
+                {
+                    Directory.Delete(cache, true);
+                }
+                var root = TestSite.OutputRoot();
+                var folders = new[] { 1, 2 }.Select(_ => TestSite.Run("--OutputFolder=" + root, "--ScheduleOptions=Aaa", site.Url).Single()).ToList();
+
+                Func<string, IEnumerable<string>> files = folder => Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(f => f.Substring(folder.Length)).OrderBy(f => f);
+                Assert.Equal(12, files(folders[0]).Count());
+                Assert.Equal(files(folders[0]), files(folders[1]));
+                Assert.Single(new DuDa().GetList<D20>());
+            }
+        }
+
+        [Fact]
         public void PagesAreReadInTheCharsetTheirMarkupDeclares()
         {
             var latin = @"<html><head><meta http-equiv=""Content-Type"" content=""text/html; charset=iso-8859-1""></head><body>Café crème <a href=""gbk.html"">GBK</a></body></html>";
