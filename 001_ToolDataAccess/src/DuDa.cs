@@ -14,8 +14,8 @@ namespace Tool.DataAccess
 
         internal void Upsert<T>(T model) where T : IDb
         {
-            // The model is inserted as a new document.
-            Db<T>(db => db.Insert(model), DbName);
+            // A document with the model's id is replaced; otherwise the model is added.
+            Db<T>(db => db.Upsert(model), DbName);
         }
 
         internal void Trancate<T>() where T : IDb
