@@ -44,13 +44,13 @@ namespace Tool.Common
         /// <returns>加密后返回的文本</returns>
         internal static string Encrypt(string text, string sKey)
         {
-            DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+            using DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             byte[] inputByteArray = Encoding.Default.GetBytes(text);
             byte[] keyBytes = Encoding.ASCII.GetBytes(sKey.Substring(0, 8));
             des.Key = keyBytes;
             des.IV = keyBytes;
-            MemoryStream ms = new MemoryStream();
-            CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
+            using MemoryStream ms = new MemoryStream();
+            using CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
             StringBuilder ret = new StringBuilder();
@@ -69,7 +69,7 @@ namespace Tool.Common
         /// <returns>解密后返回的文本</returns>
         internal static string Decrypt(string text, string sKey)
         {
-            DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+            using DESCryptoServiceProvider des = new DESCryptoServiceProvider();
             int len;
             len = text.Length / 2;
             byte[] inputByteArray = new byte[len];
@@ -82,8 +82,8 @@ namespace Tool.Common
             byte[] keyBytes = Encoding.ASCII.GetBytes(sKey.Substring(0, 8));
             des.Key = keyBytes;
             des.IV = keyBytes;
-            MemoryStream ms = new MemoryStream();
-            CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
+            using MemoryStream ms = new MemoryStream();
+            using CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.FlushFinalBlock();
             return Encoding.Default.GetString(ms.ToArray());

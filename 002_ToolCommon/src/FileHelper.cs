@@ -28,7 +28,7 @@ namespace Tool.Common
 
         internal static string ReadAllCssSheet(string path, Encoding defaultEncoding)
         {
-            return File.ReadAllText(path);
+            return File.ReadAllText(path, defaultEncoding);
         }
 
         internal static string ReadAllHtmlSheet(string path, Encoding defaultEncoding)

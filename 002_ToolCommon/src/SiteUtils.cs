@@ -33,11 +33,13 @@ namespace Tool.Common
             try
             {
                 // Read through File, which maps Windows paths under Mono; Bitmap(path) does not.
-                Bitmap _bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(p)));
-                int _w = _bitmap.Width;
-                int _h = _bitmap.Height;
-                int _s = GetFileSizeKb(p);
-                return IsImageInRange(AppState.WidthRange, AppState.HeightRange, AppState.SizeRangeKb, new int[] { _w, _h, _s });
+                using (Bitmap _bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(p))))
+                {
+                    int _w = _bitmap.Width;
+                    int _h = _bitmap.Height;
+                    int _s = GetFileSizeKb(p);
+                    return IsImageInRange(AppState.WidthRange, AppState.HeightRange, AppState.SizeRangeKb, new int[] { _w, _h, _s });
+                }
             }
             catch (Exception)
             {

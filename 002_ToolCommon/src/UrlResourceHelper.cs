@@ -283,8 +283,7 @@ namespace Tool.Common
             //://替换为//
             if (url.IsStartsWith("://"))
             {
-                // Replace swaps every "://" in the address, not only the leading one.
-                newUrl = url.Replace("://", "//");
+                newUrl = "//" + url.Substring(3);
                 return true;
             }
             // newUrl is null whenever false is returned.
