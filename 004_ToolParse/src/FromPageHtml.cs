@@ -28,8 +28,9 @@ namespace Tool.Parse
     {
         /// <summary>
         /// Resolves a &lt;base&gt; href against the page address, so a relative base such as "../"
-        /// still gives an absolute BaseUrl. Without a base tag, BaseUrl stays as it was, and
-        /// callers fall back to ResUri through "BaseUrl ?? ResUri".
+        /// still gives an absolute BaseUrl. Without a base tag, or with an href that gives no
+        /// address, BaseUrl stays as it was, and callers fall back to ResUri through
+        /// "BaseUrl ?? ResUri".
         /// </summary>
         private static void SetBaseHref(ref PageHtmlParam param)
         {
@@ -39,9 +40,9 @@ namespace Tool.Parse
             // tag are also found.
             var baseLink = link?.Attributes.FirstOrDefault(attr => attr.Name.ToLower() == GoWork.Href);
 
-            if (baseLink != null)
+            if (baseLink != null && Uri.TryCreate(param.ResUri, baseLink.Value, out var baseUrl))
             {
-                param.BaseUrl = new Uri(param.ResUri, baseLink.Value);
+                param.BaseUrl = baseUrl;
             }
         }
 
