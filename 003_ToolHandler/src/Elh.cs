@@ -128,7 +128,7 @@ namespace Tool.Handler
             // Grouping on ObjectUrl keeps one entry per address, so two documents with the same
             // URL give a single D20 row, each with a new FileUrlGuid; an address already stored by
             // an earlier run is not added again.
-            List<string> dbFileUrls = DaUrl.GetList<D20>().Select(p => p.ObjectUrl).ToList();
+            HashSet<string> dbFileUrls = new HashSet<string>(DaUrl.GetList<D20>().Select(p => p.ObjectUrl));
             List<D20> distinct = allDocument.Where(p => (p.FileCustomType == 2 ||
                 (E.G8 && p.FileCustomType == 3)) && !dbFileUrls.Contains(p.ObjectUrl)).ToDict(p => new { p.ObjectUrl }, p => p, true)
                 .Select(m => new D20
