@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 
 namespace Tool.Common
 {
-    internal class AppState
+    internal partial class AppState
     {
         /// <summary>
         /// Guid
@@ -57,9 +57,9 @@ namespace Tool.Common
         /// <summary>
         /// 当前运行目录
         /// </summary>
-        internal static string BaseDirWithSlash = Obe.Tes(AppDomain.CurrentDomain.BaseDirectory) + "/";
+        internal static string BaseDirWithSlash = StringUtil.TrimEndSlash(AppDomain.CurrentDomain.BaseDirectory) + "/";
 
-        internal static string BaseDirectory = Obe.Tes(AppDomain.CurrentDomain.BaseDirectory);
+        internal static string BaseDirectory = StringUtil.TrimEndSlash(AppDomain.CurrentDomain.BaseDirectory);
 
         internal static string KeyPart1
         {

@@ -75,13 +75,13 @@ namespace Tool.Common
         {
             // Numbering starts at 1, so the first free name is "dir_1", never a bare "dir".
             var index = 1;
-            var dirFile = $@"{AppState.StartUrl.Tes()}\{dir}_{index}";
+            var dirFile = $@"{AppState.StartUrl.TrimEndSlash()}\{dir}_{index}";
             // Probes under the start address folder; the name returned has no parent part and
             // callers must join it to that same folder.
             while (Directory.Exists(dirFile))
             {
                 index++;
-                dirFile = $@"{AppState.StartUrl.Tes()}\{dir}_{index}";
+                dirFile = $@"{AppState.StartUrl.TrimEndSlash()}\{dir}_{index}";
             }
             // Between this check and the caller creating the folder, another process could take
             // the same name.

@@ -24,8 +24,8 @@ namespace Tool.Common
         {
             var rows = new List<D33>();
             var errors = new List<Eum>();
-            var path = $"{AppState2.TempSaveDir}/{(int)type}/";
-            Obe.CreateDirectory(E.D5 + path);
+            var path = $"{AppState.TempSaveDir}/{(int)type}/";
+            StringUtil.CreateDirectory(E.D5 + path);
 
             list.ForeachAsync(item =>
             {

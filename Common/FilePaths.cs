@@ -2,7 +2,7 @@ namespace Tool.Common
 {
     internal class FilePaths
     {
-        internal static string BaseDir = Obe.Tes(AppState.StartUrl);
+        internal static string BaseDir = StringUtil.TrimEndSlash(AppState.StartUrl);
         internal static string IndexFileName = ConfigKeys.So;
         internal static string IndexPath
         {

@@ -118,7 +118,7 @@ namespace Tool.Common
                 Uri _u = new Uri(url);
                 string _d = _u.Host;
                 int _dn = 0;
-                while (_kvs.Exists(p => Obe.IsEqual(p.Value, _d)))
+                while (_kvs.Exists(p => StringUtil.IsEqual(p.Value, _d)))
                 {
                     _dn++;
                     _d = String.Format("{0}_{1}", _u.Host, _dn);

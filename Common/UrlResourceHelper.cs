@@ -350,7 +350,7 @@ namespace Tool.Common
         {
             // With no start address this returns the save folder alone, or an empty string when
             // that is null.
-            return !String.IsNullOrWhiteSpace(AppState.StartUrl) ? $"{AppState.StartUrl.Tes()}\\{AppState2.SaveDir}" : AppState2.SaveDir ?? "";
+            return !String.IsNullOrWhiteSpace(AppState.StartUrl) ? $"{AppState.StartUrl.TrimEndSlash()}\\{AppState.SaveDir}" : AppState.SaveDir ?? "";
         }
     }
 }

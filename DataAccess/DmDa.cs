@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DmDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{AppState2.TempSaveDir}{Sn.Rm}";
+        internal string DbName => $"{E.D5}{AppState.TempSaveDir}{Sn.Rm}";
 
         #region Litedb 操作
 
@@ -68,10 +68,10 @@ namespace Tool.DataAccess
             Db<D33>(db =>
             {
                 // The whole collection is loaded and filtered in memory, because the match goes
-                // through Obe.IsEqual rather than a query.
+                // through StringUtil.IsEqual rather than a query.
                 var list = db.FindAll().ToList();
 
-                foreach (var m in list.Where(p => Obe.IsEqual(url, p.Url)))
+                foreach (var m in list.Where(p => StringUtil.IsEqual(url, p.Url)))
                 {
                     db.Delete(m.Id);
                 }

@@ -11,7 +11,7 @@ using Tool.Service;
 namespace Tool.Handler
 {
     /// <summary>
-    /// The resource download between Elh and Gpnh: every distinct address that the pages and
+    /// The resource download between ExtractLinkHandler and GeneratePathNameHandler: every distinct address that the pages and
     /// sheets use goes through the downloader with its kind.
     /// </summary>
     internal class ResourceHandler

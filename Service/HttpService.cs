@@ -5,7 +5,7 @@ using Tool.Models;
 namespace Tool.Service
 {
     /// <summary>
-    /// Requests with the settings of AppState2.RequestModel.
+    /// Requests with the settings of AppState.RequestModel.
     /// </summary>
     internal class HttpService
     {
@@ -24,7 +24,7 @@ namespace Tool.Service
 
         private static IRestResponse GetRequest(IDbObject model, string accept)
         {
-            var options = AppState2.RequestModel;
+            var options = AppState.RequestModel;
             var client = new RestClient(model.ObjectUrl) { UserAgent = options.UserAgent, Timeout = options.Timeout };
             var response = client.Execute(new RestRequest(Method.GET).AddHeader("Accept", accept));
             model.StatusCode = (int)response.StatusCode;

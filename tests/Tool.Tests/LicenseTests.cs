@@ -36,7 +36,7 @@ namespace Tool.Tests
         /// </summary>
         private static void ResetChecks()
         {
-            foreach (var type in new[] { typeof(FromPageHtml), typeof(PageHtmlHandler), typeof(CssDocHandler), typeof(Crh.PageHandler) })
+            foreach (var type in new[] { typeof(FromPageHtml), typeof(PageHtmlHandler), typeof(CssDocHandler), typeof(CreateWebsiteHandler.PageHandler) })
             {
                 type.GetProperty("IsR", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
@@ -70,11 +70,11 @@ namespace Tool.Tests
 
                 // A page that was not copied is linked to the top of the page.
                 AppState.StartUrl = TestSite.OutputRoot();
-                AppState2.SaveDir = "out";
+                AppState.SaveDir = "out";
                 page.FilePath = "/";
                 page.FileName = "index.html";
                 E.A1 = false;
-                Crh.PageHandler.Create(new D1(), page, null);
+                CreateWebsiteHandler.PageHandler.Create(new D1(), page, null);
                 Assert.Contains(@"href=""#""", File.ReadAllText(UrlResourceHelper.GetSaveDirPath() + "/index.html"));
             }
             finally

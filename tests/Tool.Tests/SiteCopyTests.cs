@@ -112,10 +112,10 @@ namespace Tool.Tests
         /// </summary>
         internal static void NewTask(params string[] urls)
         {
-            AppState2.TempSaveDir = "test-cache/" + Guid.NewGuid().ToString("N");
-            AppState2.HostLookup.Clear();
-            AppState2.HostLookup.UnionWith(urls.Select(u => new Uri(u).Authority));
-            Directory.CreateDirectory(E.D5 + AppState2.TempSaveDir);
+            AppState.TempSaveDir = "test-cache/" + Guid.NewGuid().ToString("N");
+            AppState.HostLookup.Clear();
+            AppState.HostLookup.UnionWith(urls.Select(u => new Uri(u).Authority));
+            Directory.CreateDirectory(E.D5 + AppState.TempSaveDir);
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace Tool.Tests
             // Names are cut to 32 characters, so the first two clash.
             var name32 = "http://h.test/" + new string('x', 32);
             var scripts = new Dictionary<string, string> { { name32 + "1.js", "a" }, { name32 + "2.js", "b" }, { "http://h.test/copy.js", "a" } };
-            var path = AppState2.TempSaveDir + "/3/";
+            var path = AppState.TempSaveDir + "/3/";
             Directory.CreateDirectory(E.D5 + path);
             foreach (var s in scripts)
             {
@@ -201,7 +201,7 @@ namespace Tool.Tests
                 new DmDa().InsertBulk(new List<D33> { new D33 { Url = s.Key, TempPathName = path, TempFileName = name, TypeEnum = (int)TypeEnum.Scriipt } });
             }
 
-            Gpnh.GenerateScriptPathName(null, new Eur { Scriipt = new List<Eum>() });
+            GeneratePathNameHandler.GenerateScriptPathName(null, new Eur { Scriipt = new List<Eum>() });
 
             var names = new DuDa().GetList<D11>().ToDictionary(p => p.ObjectUrl, p => p.FilePath + p.FileName);
             Assert.Equal("/" + new string('x', 32) + ".js", names[name32 + "1.js"]);

@@ -14,7 +14,7 @@ namespace Tool.Handler
     /// <summary>
     /// Generate File, PicPath, FilePath and related name
     /// </summary>
-    internal class Gpnh
+    internal class GeneratePathNameHandler
     {
         static readonly DmDa Da = new DmDa();
         static readonly DuDa DaUrl = new DuDa();
@@ -90,7 +90,7 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            Obe.Msg(report, Bp.Pa);
+            StringUtil.Msg(report, Bp.Pa);
             // In Dte.Thrid mode with E.G13 set, the first page in the list is renamed to Fns.Idn
             // after all clash handling. The name is set directly, without the extension step.
             if (E.G9 == Dte.Thrid && E.G13)
@@ -115,7 +115,7 @@ namespace Tool.Handler
             GeneratePathName<D9>(ref urls, GeneratePathNameCore.Css,
                 TypeEnum.Link, error.Link, p => p.FileName + Ck.Uy, report);
 
-            Obe.Msg(report, Bp.Gf);
+            StringUtil.Msg(report, Bp.Gf);
             DaUrl.Upserts(urls);
         }
 
@@ -135,7 +135,7 @@ namespace Tool.Handler
             GeneratePathName<D11>(ref urls, GeneratePathNameCore.Script,
                 TypeEnum.Scriipt, error.Scriipt, p => p.FileName + Ck.Nq, report);
 
-            Obe.Msg(report, Bp.Wv);
+            StringUtil.Msg(report, Bp.Wv);
             DaUrl.Trancate<D11>();
             DaUrl.InsertBulk<D11>(urls);
         }
@@ -167,7 +167,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            Obe.Msg(report, Bp.Ww);
+            StringUtil.Msg(report, Bp.Ww);
             DaUrl.Trancate<D17>();
             DaUrl.InsertBulk<D17>(urls);
         }
@@ -195,7 +195,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            Obe.Msg(report, Bp.Jb);
+            StringUtil.Msg(report, Bp.Jb);
             DaUrl.Trancate<D13>();
             DaUrl.InsertBulk<D13>(urls);
         }
@@ -220,7 +220,7 @@ namespace Tool.Handler
                     return ext.IsWhiteSpace() ? p.FileName ?? "" : p.FileName + ext;
                 }, report);
 
-            Obe.Msg(report, Bp.Ry);
+            StringUtil.Msg(report, Bp.Ry);
             DaUrl.Trancate<D19>();
             DaUrl.InsertBulk<D19>(urls);
         }
@@ -244,7 +244,7 @@ namespace Tool.Handler
                     return ext.IsWhiteSpace() ? p.FileName + Ck.Ce : p.FileName + ext;
                 }, report);
 
-            Obe.Msg(report, Bp.Qj);
+            StringUtil.Msg(report, Bp.Qj);
             DaUrl.Trancate<D15>();
             DaUrl.InsertBulk<D15>(urls);
         }
@@ -269,7 +269,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            Obe.Msg(report, Bp.Dk);
+            StringUtil.Msg(report, Bp.Dk);
             DaUrl.Upserts(urls);
         }
 
@@ -342,7 +342,7 @@ namespace Tool.Handler
             // Batches of 2000 are used only to report progress in steps.
             var size = 2000;
 
-            Obe.Msg(report, $"{Wa.Xw}{typeEnumName}{Wa.Ec}");
+            StringUtil.Msg(report, $"{Wa.Xw}{typeEnumName}{Wa.Ec}");
 
             // set FileExtensionName,TempFilePath,TempFileName from DIC to links
             urls.Join(tmps, p => p.ObjectUrl, p => p.Url,
@@ -365,7 +365,7 @@ namespace Tool.Handler
             // set MD5
             urls.ForBatch(size, (rs, start, end) =>
             {
-                Obe.Msg(report, $"{Bp.Ja}{typeEnumName}{Ck.Rd}: {start}-{end}/{total}");
+                StringUtil.Msg(report, $"{Bp.Ja}{typeEnumName}{Ck.Rd}: {start}-{end}/{total}");
                 foreach (var item in rs)
                 {
                     // Items without a downloaded temp file get no Md5Value here and are not passed
@@ -378,7 +378,7 @@ namespace Tool.Handler
                 }
             });
 
-            Obe.Msg(report, $"{Ck.Hj}{typeEnumName}{Ck.Ds}");
+            StringUtil.Msg(report, $"{Ck.Hj}{typeEnumName}{Ck.Ds}");
 
             // FilePath and FileName with FileExtensionName are not white space/distinct
             var errorIndex = 0;
@@ -418,7 +418,7 @@ namespace Tool.Handler
                 var index = 0;
                 foreach (var row in duplicates)
                 {
-                    Obe.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {++index}/{duplicates.Count}");
+                    StringUtil.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {++index}/{duplicates.Count}");
 
                     var orders = dup.Where(p => p.FilePath.IsEqual(row.FilePath)
                         && p.FileName.IsEqual(row.FileName) && p.FileExtensionName.IsEquals(row.FileExtensionName))
@@ -486,7 +486,7 @@ namespace Tool.Handler
                         // Progress is reported only on every 10th group to limit messages.
                         if (index++ % 10 == 0)
                         {
-                            Obe.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {index}/{dupMd5.Count}");
+                            StringUtil.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {index}/{dupMd5.Count}");
                         }
 
                         // Since every item in a group shares Md5Value, each item after the first
@@ -537,7 +537,7 @@ namespace Tool.Handler
             // names. Items with an empty FileName keep it empty.
             urls.ForBatch(size, (items, start, end) =>
             {
-                Obe.Msg(report, $"{Ck.Qw}{typeEnumName}{Ck.Na}: {start}-{end}/{total}");
+                StringUtil.Msg(report, $"{Ck.Qw}{typeEnumName}{Ck.Na}: {start}-{end}/{total}");
                 foreach (var item in items)
                 {
                     if (!item.FileName.IsWhiteSpace())

@@ -6,7 +6,7 @@ using Tool.DataAccess;
 using Tool.Models;
 using Tool.Parse;
 using static Tool.Common.UrlResourceHelper;
-using static Tool.Common.Obe;
+using static Tool.Common.StringUtil;
 using System;
 using System.IO;
 using System.Linq;
@@ -15,12 +15,12 @@ using System.Threading;
 using System.Data.SqlTypes;
 using static Tool.Common.Qk;
 using static Tool.Common.E;
-using static Tool.Common.AppState2;
+using static Tool.Common.AppState;
 using static Tool.Models.Gv;
 
 namespace Tool.Handler
 {
-    internal class Crh
+    internal class CreateWebsiteHandler
     {
         /// <summary>
         /// 生成静态代码

@@ -4,7 +4,7 @@ using Tool.Models;
 
 namespace Tool.Common
 {
-    internal class AppState2
+    internal partial class AppState
     {
         internal static RequestOptions RequestModel { get; set; } = new RequestOptions();
         internal static List<string> Hosts { get; set; } = new List<string>();
