@@ -20,12 +20,12 @@ namespace Tool.Common
         /// a failed request adds an Eum row. saved is called for each item with the outcome.
         /// </summary>
         internal static void ForEachTask<T>(this List<T> list, Func<T, IRestResponse> request, TypeEnum type,
-            Action<D22> report, Action<T, bool> saved, bool isContent) where T : IDbObject
+            Action<ProgressMessage> report, Action<T, bool> saved, bool isContent) where T : IDbObject
         {
             var rows = new List<D33>();
             var errors = new List<Eum>();
             var path = $"{AppState.TempSaveDir}/{(int)type}/";
-            StringUtil.CreateDirectory(E.D5 + path);
+            StringUtil.CreateDirectory(AppState.BaseDirWithSlash + path);
 
             list.ForeachAsync(item =>
             {
@@ -53,11 +53,11 @@ namespace Tool.Common
                 var name = Guid.NewGuid().ToString("N");
                 if (isContent)
                 {
-                    File.WriteAllText(E.D5 + path + name, response.Content ?? "", Encoding.UTF8);
+                    File.WriteAllText(AppState.BaseDirWithSlash + path + name, response.Content ?? "", Encoding.UTF8);
                 }
                 else
                 {
-                    File.WriteAllBytes(E.D5 + path + name, response.RawBytes);
+                    File.WriteAllBytes(AppState.BaseDirWithSlash + path + name, response.RawBytes);
                 }
                 item.TempFilePath = path;
                 item.TempFileName = name;

@@ -6,27 +6,26 @@ namespace Tool.Common
     /// <summary>
     /// Run settings: output kind, options and the default names of each kind of object.
     /// </summary>
-    internal static class E
+    internal static class CopySettings
     {
-        internal static string D5 => AppState.BaseDirWithSlash;
         /// <summary>What the run copies.</summary>
-        internal static Dte G9 { get; set; } = Dte.All;
+        internal static Dte Mode { get; set; } = Dte.All;
         /// <summary>Picture mode keeps background pictures too.</summary>
-        internal static bool G17 { get; set; }
+        internal static bool KeepBackgroundPictures { get; set; }
         /// <summary>The first page is written under the index page name.</summary>
-        internal static bool G13 { get; set; }
+        internal static bool IndexPage { get; set; }
         /// <summary>Content that is neither HTML nor a file is kept as a file too.</summary>
-        internal static bool G8 { get; set; }
+        internal static bool KeepOtherAsFile { get; set; }
         /// <summary>Objects with the same content are written once.</summary>
-        internal static bool D3 { get; set; } = true;
+        internal static bool WriteSameContentOnce { get; set; } = true;
         /// <summary>A link to a page that was not copied opens the page online.</summary>
-        internal static bool A1 { get; set; } = true;
-        internal static List<string> G7 => LaunchEntityParams.PreLinksList;
+        internal static bool OpenMissingPagesOnline { get; set; } = true;
         internal static int[] G14 { get => AppState.WidthRange; set => AppState.WidthRange = value; }
         internal static int[] G15 { get => AppState.HeightRange; set => AppState.HeightRange = value; }
         internal static int[] G16 { get => AppState.SizeRangeKb; set => AppState.SizeRangeKb = value; }
-        internal const string C5 = ".html";
-        internal const string F1 = "index", F2 = "script", F3 = "style", F4 = "picture", F5 = "bgimg", F6 = "font", F7 = "flash", F8 = "file";
+        internal const string HtmlExtension = ".html";
+        internal const string DefaultPageName = "index", DefaultScriptName = "script", DefaultStyleName = "style", DefaultPictureName = "picture",
+            DefaultBgImgName = "bgimg", DefaultFontName = "font", DefaultFlashName = "flash", DefaultFileName = "file";
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DmDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{AppState.TempSaveDir}{Sn.Rm}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{Sn.Rm}";
 
         #region Litedb 操作
 

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DtDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{AppState.TempSaveDir}{Eb.Bg}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{Eb.Bg}";
 
         #region Litedb 操作
 

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DuDa : BaseDb
     {
-        internal string DbName => $"{E.D5}{AppState.TempSaveDir}/{Qk.Df}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}/{Qk.Df}";
 
         #region Litedb 操作
 

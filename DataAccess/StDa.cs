@@ -10,7 +10,7 @@ namespace Tool.DataAccess
 {
     internal class StDa : BaseDb
     {
-        internal string DbName => $"{StringUtil.TrimEndSlash(E.D5)}{Qk.Hq}";
+        internal string DbName => $"{StringUtil.TrimEndSlash(AppState.BaseDirWithSlash)}{Qk.Hq}";
 
         #region Litedb 操作
 

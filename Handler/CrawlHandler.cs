@@ -19,7 +19,7 @@ namespace Tool.Handler
     {
         static readonly DtDa Da = new DtDa();
 
-        internal static void Crawl(List<string> startUrls, Action<D22> report)
+        internal static void Crawl(List<string> startUrls, Action<ProgressMessage> report)
         {
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var level = startUrls;
@@ -68,7 +68,7 @@ namespace Tool.Handler
         /// </summary>
         internal static IEnumerable<string> GetLinks(D6 page)
         {
-            var param = new D3 { Doc = page.ReadHtmlSheet().AsHtmlDocument(), Guid = page.PageGuid, Url = page.ObjectUrl, ResUri = page.ResUrl.ToUri() };
+            var param = new PageHtmlParam { Doc = page.ReadHtmlSheet().AsHtmlDocument(), Guid = page.PageGuid, Url = page.ObjectUrl, ResUri = page.ResUrl.ToUri() };
             return FromPageHtml.GetHyperLinkUrl(false, param, true, true).Select(p => p.PageHyperLinkToUrl);
         }
 

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Data.SqlTypes;
 using static Tool.Common.Qk;
-using static Tool.Common.E;
+using static Tool.Common.CopySettings;
 using static Tool.Common.AppState;
 using static Tool.Models.Gv;
 
@@ -25,18 +25,18 @@ namespace Tool.Handler
         /// <summary>
         /// 生成静态代码
         /// </summary>
-        internal static void CreateWebSite(Action<D22> report)
+        internal static void CreateWebSite(Action<ProgressMessage> report)
         {
-            if (G9 == Dte._W)
+            if (Mode == Dte._W)
             {
-                var dataModel = new D1
+                var dataModel = new PageDataModel
                 {
                     //图片
-                    A11 = DaUrl.GetList<D17>(),
+                    PictureUrls = DaUrl.GetList<D17>(),
                     //背景图片
-                    A12 = DaUrl.GetList<D13>(),
+                    BgImgUrls = DaUrl.GetList<D13>(),
                     //文件
-                    A15 = DaUrl.GetList<D20>(),
+                    FileUrls = DaUrl.GetList<D20>(),
                 };
 
                 if (A10 == Ns.I)
@@ -65,26 +65,26 @@ namespace Tool.Handler
                 }
 
                 //过滤图片文件
-                if (dataModel.A11.Count > 0)
+                if (dataModel.PictureUrls.Count > 0)
                 {
                     // Only entries whose stored temp file passes the Img check are kept, so in
                     // this branch a non-image file is never copied. A list that is already empty
                     // skips the filter.
-                    dataModel.A11 = dataModel.A11.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                    dataModel.PictureUrls = dataModel.PictureUrls.Where(item => SiteUtils.IsImageInRange(AppState.BaseDirWithSlash + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 //过滤背景图片文件
-                if (dataModel.A12.Count > 0)
+                if (dataModel.BgImgUrls.Count > 0)
                 {
-                    dataModel.A12 = dataModel.A12.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                    dataModel.BgImgUrls = dataModel.BgImgUrls.Where(item => SiteUtils.IsImageInRange(AppState.BaseDirWithSlash + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 //过滤文件
-                if (dataModel.A15.Count > 0)
+                if (dataModel.FileUrls.Count > 0)
                 {
                     // The general file list goes through the same image-only filter, so in this
                     // branch ordinary files are dropped unless they are images.
-                    dataModel.A15 = dataModel.A15.Where(item => SiteUtils.IsImageInRange(E.D5 + item.TempFilePath + item.TempFileName)).ToList();
+                    dataModel.FileUrls = dataModel.FileUrls.Where(item => SiteUtils.IsImageInRange(AppState.BaseDirWithSlash + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
                 // In this branch only images, background images and files are written. No pages,
@@ -95,24 +95,24 @@ namespace Tool.Handler
             }
             else
             {
-                var dataModel = new D1
+                var dataModel = new PageDataModel
                 {
                     //页面
-                    A8 = DaUrl.GetList<D6>(),
+                    Pages = DaUrl.GetList<D6>(),
                     //文件夹css
-                    A9 = DaUrl.GetList<D9>(),
+                    LinkUrls = DaUrl.GetList<D9>(),
                     //js文件
-                    A10 = DaUrl.GetList<D11>(),
+                    ScriptUrls = DaUrl.GetList<D11>(),
                     //图片
-                    A11 = DaUrl.GetList<D17>(),
+                    PictureUrls = DaUrl.GetList<D17>(),
                     //背景图片
-                    A12 = DaUrl.GetList<D13>(),
+                    BgImgUrls = DaUrl.GetList<D13>(),
                     //字体
-                    A13 = DaUrl.GetList<D19>(),
+                    FontUrls = DaUrl.GetList<D19>(),
                     //FLASH
-                    A14 = DaUrl.GetList<D15>(),
+                    FlashUrls = DaUrl.GetList<D15>(),
                     //文件
-                    A15 = DaUrl.GetList<D20>(),
+                    FileUrls = DaUrl.GetList<D20>(),
                 };
 
                 var errors = GetErrorUrlResult();
@@ -140,7 +140,7 @@ namespace Tool.Handler
         /// </summary>
         private static readonly DuDa DaUrl = new DuDa();
 
-        private static void GenerateFiles<T>(List<T> objectUrlModels, TypeEnum typeEnum, Action<T> action, Action<D22> report) where T : IDbObject, new()
+        private static void GenerateFiles<T>(List<T> objectUrlModels, TypeEnum typeEnum, Action<T> action, Action<ProgressMessage> report) where T : IDbObject, new()
         {
             // Entries without an output path or name have nowhere to go and are dropped before the
             // work is split. For the copy steps this is checked again on FileName inside CopyFile.
@@ -161,14 +161,14 @@ namespace Tool.Handler
         /// <summary>
         /// 页面 01
         /// </summary>
-        internal static void Page(D1 dataModel, Action<D22> report, Eur errors)
+        internal static void Page(PageDataModel dataModel, Action<ProgressMessage> report, Eur errors)
         {
             // Only pages with FileCustomType 1 are generated, and any page whose ObjectUrl also
-            // appears in the file list A15 is left out. This keeps a URL that was stored as a
+            // appears in the file list FileUrls is left out. This keeps a URL that was stored as a
             // downloadable file from being written a second time as an HTML page.
             GenerateFiles(
-                (from a in dataModel.A8
-                 join b in dataModel.A15 on a.ObjectUrl equals b.ObjectUrl into temp
+                (from a in dataModel.Pages
+                 join b in dataModel.FileUrls on a.ObjectUrl equals b.ObjectUrl into temp
                  where !temp.Any() && a.FileCustomType == 1
                  select a).ToList(),
                 TypeEnum.Pag, item => PageHandler.Create(dataModel, item, errors), report);
@@ -177,57 +177,57 @@ namespace Tool.Handler
         /// <summary>
         /// 文件夹Css 02
         /// </summary>
-        internal static void Link(D1 dataModel, Action<D22> report, Eur errors)
+        internal static void Link(PageDataModel dataModel, Action<ProgressMessage> report, Eur errors)
         {
-            GenerateFiles(dataModel.A9, TypeEnum.Lik, item => LinkHandler.Create(dataModel, item, errors), report);
+            GenerateFiles(dataModel.LinkUrls, TypeEnum.Lik, item => LinkHandler.Create(dataModel, item, errors), report);
         }
 
         /// <summary>
         /// JS文件 03
         /// </summary>
-        internal static void Script(D1 dataModel, Action<D22> report)
+        internal static void Script(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A10, TypeEnum.Sct, CopyFile, report);
+            GenerateFiles(dataModel.ScriptUrls, TypeEnum.Sct, CopyFile, report);
         }
 
         /// <summary>
         /// 图片 04
         /// </summary>
-        internal static void Picture(D1 dataModel, Action<D22> report)
+        internal static void Picture(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A11, TypeEnum.Pit, CopyFile, report);
+            GenerateFiles(dataModel.PictureUrls, TypeEnum.Pit, CopyFile, report);
         }
 
         /// <summary>
         /// 背景图片 05
         /// </summary>
-        internal static void BgImg(D1 dataModel, Action<D22> report)
+        internal static void BgImg(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A12, TypeEnum.BgI, CopyFile, report);
+            GenerateFiles(dataModel.BgImgUrls, TypeEnum.BgI, CopyFile, report);
         }
 
         /// <summary>
         /// 字体 06
         /// </summary>
-        internal static void Font(D1 dataModel, Action<D22> report)
+        internal static void Font(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A13, TypeEnum.Fnt, CopyFile, report);
+            GenerateFiles(dataModel.FontUrls, TypeEnum.Fnt, CopyFile, report);
         }
 
         /// <summary>
         /// FLASH 07
         /// </summary>
-        internal static void Flash(D1 dataModel, Action<D22> report)
+        internal static void Flash(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A14, TypeEnum.Fsh, CopyFile, report);
+            GenerateFiles(dataModel.FlashUrls, TypeEnum.Fsh, CopyFile, report);
         }
 
         /// <summary>
         /// FILE 08
         /// </summary>
-        internal static void File(D1 dataModel, Action<D22> report)
+        internal static void File(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.A15, TypeEnum.Fil, CopyFile, report);
+            GenerateFiles(dataModel.FileUrls, TypeEnum.Fil, CopyFile, report);
         }
 
 
@@ -297,9 +297,9 @@ namespace Tool.Handler
         {
             try
             {
-                // The source is the downloaded temp copy under D5. The destination is built from
+                // The source is the downloaded temp copy under the program folder. The destination is built from
                 // the output folder plus the item's own FilePath and FileName.
-                var sourcePath = E.D5 + obj.TempFilePath + obj.TempFileName;
+                var sourcePath = AppState.BaseDirWithSlash + obj.TempFilePath + obj.TempFileName;
                 // A resource that was never downloaded has no temp file, so it is skipped rather
                 // than raising an error.
                 if (!System.IO.File.Exists(sourcePath))
@@ -354,7 +354,7 @@ namespace Tool.Handler
             /// <summary>
             /// 页面替换Url
             /// </summary>
-            internal static void Create(D1 dataModel, D6 obj, Eur errors)
+            internal static void Create(PageDataModel dataModel, D6 obj, Eur errors)
             {
                 var content = obj.ReadHtmlSheet();
 
@@ -378,7 +378,7 @@ namespace Tool.Handler
                     //Page
                     ReplacePageUrlModel(dataModel, obj, ref doc);
 
-                    // Elements matched by Lp whose Qj attribute contains any value from E.G7 are
+                    // Elements matched by Lp whose Qj attribute contains any value from LaunchEntityParams.PreLinksList are
                     // removed before the stylesheet links are rewritten. After that, only links
                     // that remain in the document get rewritten.
                     DeletePreLink(ref doc);
@@ -413,7 +413,7 @@ namespace Tool.Handler
                 // Every matched element must carry a Qj attribute. If one does not, reading Value
                 // throws, and nothing in this method catches it.
                 var preAllows = doc.QuerySelectorAll(Lp);
-                var deleteDatas = preAllows.Where(p => E.G7.Exists(val => p.Attributes[Qj].Value.IsContain(val))).ToList();
+                var deleteDatas = preAllows.Where(p => LaunchEntityParams.PreLinksList.Exists(val => p.Attributes[Qj].Value.IsContain(val))).ToList();
                 foreach (var item in deleteDatas)
                 {
                     item.Remove();
@@ -422,7 +422,7 @@ namespace Tool.Handler
 
             private static bool? IsR { get; set; }
 
-            private static void ReplacePageUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplacePageUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
                 if (!IsR.HasValue)
                 {
@@ -447,7 +447,7 @@ namespace Tool.Handler
                 var models =
                     FromPageHtml.GetHyperLinkUrl(
                         true,
-                        new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() },
+                        new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() },
                         false,
                         false
                     );
@@ -465,7 +465,7 @@ namespace Tool.Handler
 
                             // Pages are matched by their absolute URL. A page missing from the
                             // local set keeps the absolute URL, so the link still points online.
-                            var result = dataModel.A8.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.Pages.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -488,7 +488,7 @@ namespace Tool.Handler
                         {
                             var url = item.PageHyperLinkToUrl;
 
-                            var result = dataModel.A8.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.Pages.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -500,7 +500,7 @@ namespace Tool.Handler
                             }
                             else
                             {
-                                item.HtmlAttribute.Value = !E.A1 ? (IsR == true ? Ff.A2() : Ff.A3()) : (Ff.A1() + @"('" + new Uri(obj.ObjectUrl.ToUri(), item.PageHyperLink).ToString() + @"');");
+                                item.HtmlAttribute.Value = !CopySettings.OpenMissingPagesOnline ? (IsR == true ? Ff.A2() : Ff.A3()) : (Ff.A1() + @"('" + new Uri(obj.ObjectUrl.ToUri(), item.PageHyperLink).ToString() + @"');");
                             }
                         }
                     }
@@ -510,19 +510,19 @@ namespace Tool.Handler
 
             }
 
-            private static void ReplaceLinkUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplaceLinkUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
-                var dataModel2 = new D1();
-                FromPageHtml.GetLinkUrl(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                var dataModel2 = new PageDataModel();
+                FromPageHtml.GetLinkUrl(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
                 //html
-                dataModel2.A1.Where(p => p.LinkType == 1).ToList().ForEach(item =>
+                dataModel2.Links.Where(p => p.LinkType == 1).ToList().ForEach(item =>
                 {
                     try
                     {
                         var url = item.LinkUrl;
 
-                        var result = dataModel.A9.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.LinkUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -537,13 +537,13 @@ namespace Tool.Handler
                 });
 
                 //css
-                dataModel2.A1.Where(p => p.LinkType == 2).ToList().ForEach(item =>
+                dataModel2.Links.Where(p => p.LinkType == 2).ToList().ForEach(item =>
                 {
                     try
                     {
                         var url = item.LinkUrl;
 
-                        var result = dataModel.A9.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.LinkUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -561,13 +561,13 @@ namespace Tool.Handler
 
             }
 
-            private static void ReplaceScriptUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplaceScriptUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
-                var dataModel2 = new D1();
-                FromPageHtml.GetScriptUrl(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                var dataModel2 = new PageDataModel();
+                FromPageHtml.GetScriptUrl(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
                 //SRC
-                dataModel2.A2.Where(p => p.ScriptType == 1).ToList().ForEach(item =>
+                dataModel2.Scripts.Where(p => p.ScriptType == 1).ToList().ForEach(item =>
                 {
                     try
                     {
@@ -575,7 +575,7 @@ namespace Tool.Handler
                         {
                             var url = item.ScriptUrl;
 
-                            var result = dataModel.A10.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.ScriptUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             // If the script was not stored locally, the relative reference is
                             // swapped for the absolute URL. This keeps it resolving after the base
@@ -595,7 +595,7 @@ namespace Tool.Handler
                         {
                             var url = item.ScriptUrl;
 
-                            var result = dataModel.A10.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.ScriptUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -611,13 +611,13 @@ namespace Tool.Handler
                 });
 
                 //script
-                dataModel2.A2.Where(p => p.ScriptType == 2).ToList().ForEach(item =>
+                dataModel2.Scripts.Where(p => p.ScriptType == 2).ToList().ForEach(item =>
                 {
                     try
                     {
                         var url = item.ScriptUrl;
 
-                        var result = dataModel.A10.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.ScriptUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result != null && result.FilePath != null && result.FileName != null)
                         {
@@ -634,12 +634,12 @@ namespace Tool.Handler
                 });
             }
 
-            private static void ReplacePictureUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplacePictureUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
-                var dataModel2 = new D1();
-                FromPageHtml.GetPictureUrl(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                var dataModel2 = new PageDataModel();
+                FromPageHtml.GetPictureUrl(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
-                dataModel2.A4.ForEach(item =>
+                dataModel2.Pictures.ForEach(item =>
                 {
                     try
                     {
@@ -647,7 +647,7 @@ namespace Tool.Handler
                         {
                             var url = item.PictureUrl;
 
-                            var result = dataModel.A11.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.PictureUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -664,7 +664,7 @@ namespace Tool.Handler
                         {
                             var url = item.PictureUrl;
 
-                            var result = dataModel.A11.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.PictureUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -680,15 +680,15 @@ namespace Tool.Handler
                 });
             }
 
-            private static void ReplacePictureSrcsetUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplacePictureSrcsetUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
-                var dataModel2 = new D1();
+                var dataModel2 = new PageDataModel();
 
-                FromPageHtml.GetPictureUrlSrcset(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                FromPageHtml.GetPictureUrlSrcset(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
                 // Plain src attributes are replaced whole, while srcset attributes below need
                 // piecewise replacement because a single attribute lists several URLs.
-                dataModel2.A4.Where(p => !p.IsSrcSet).ToList().ForEach(item =>
+                dataModel2.Pictures.Where(p => !p.IsSrcSet).ToList().ForEach(item =>
                 {
                     try
                     {
@@ -696,7 +696,7 @@ namespace Tool.Handler
 
                         var url = item.PictureUrl;
 
-                        var result = dataModel.A11.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.PictureUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -710,7 +710,7 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                var models = dataModel2.A4.Where(p => p.IsSrcSet).ToList();
+                var models = dataModel2.Pictures.Where(p => p.IsSrcSet).ToList();
 
                 // Each distinct srcset value is rewritten once, with every candidate URL in it
                 // replaced in turn, and the result is then assigned to all attributes that held
@@ -730,7 +730,7 @@ namespace Tool.Handler
 
                             var url = temp.PictureUrl;
 
-                            var result = dataModel.A11.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.PictureUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -753,13 +753,13 @@ namespace Tool.Handler
                 }
             }
 
-            private static string ReplaceCssDocUrlModel(D1 dataModel, D6 obj, HtmlDocument doc, string content)
+            private static string ReplaceCssDocUrlModel(PageDataModel dataModel, D6 obj, HtmlDocument doc, string content)
             {
-                var dataModel2 = new D1();
+                var dataModel2 = new PageDataModel();
 
-                FromPageHtml.GetCssDocUrl(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                FromPageHtml.GetCssDocUrl(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
-                dataModel2.A3.ForEach(item =>
+                dataModel2.BgImgs.ForEach(item =>
                 {
                     try
                     {
@@ -768,7 +768,7 @@ namespace Tool.Handler
                         // after another, and each one builds on the result of the step before it.
                         var url = item.BgImgUrl;
 
-                        var result = dataModel.A12.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.BgImgUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -787,13 +787,13 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                dataModel2.A5.ForEach(item =>
+                dataModel2.Fonts.ForEach(item =>
                 {
                     try
                     {
                         var url = item.FontUrl;
 
-                        var result = dataModel.A13.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.FontUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -809,13 +809,13 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                dataModel2.A1.ForEach(item =>
+                dataModel2.Links.ForEach(item =>
                 {
                     try
                     {
                         var url = item.LinkUrl;
 
-                        var result = dataModel.A9.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.LinkUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -834,19 +834,19 @@ namespace Tool.Handler
                 return content;
             }
 
-            private static void ReplaceFlashUrlModel(D1 dataModel, D6 obj, ref HtmlDocument doc)
+            private static void ReplaceFlashUrlModel(PageDataModel dataModel, D6 obj, ref HtmlDocument doc)
             {
-                var dataModel2 = new D1();
+                var dataModel2 = new PageDataModel();
 
-                FromPageHtml.GetFlashUrl(new D3 { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
+                FromPageHtml.GetFlashUrl(new PageHtmlParam { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToUri() }, ref dataModel2);
 
-                dataModel2.A6.ForEach(item =>
+                dataModel2.Flashes.ForEach(item =>
                 {
                     try
                     {
                         var url = item.FlashUrl;
 
-                        var result = dataModel.A14.Find(p => IsEqual(p.ObjectUrl, url));
+                        var result = dataModel.FlashUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                         if (result?.FilePath != null && result.FileName != null)
                         {
@@ -871,7 +871,7 @@ namespace Tool.Handler
             /// <summary>
             /// 文件夹Css替换Url
             /// </summary>
-            internal static void Create(D1 dataModel, D9 obj, Eur errors)
+            internal static void Create(PageDataModel dataModel, D9 obj, Eur errors)
             {
                 // Stylesheets are parsed only to locate their URLs. The rewriting itself is done
                 // as text on the original stylesheet, so its formatting is kept.
@@ -881,20 +881,20 @@ namespace Tool.Handler
                 {
                     var dto = content.AsStyleSheet();
 
-                    var dataModel2 = new D1();
+                    var dataModel2 = new PageDataModel();
 
                     // References inside a stylesheet are resolved against the stylesheet's own
                     // URL, not the page's. The relative paths below are also computed from the
                     // stylesheet's output location.
-                    CssDocHandler.GetCssDocUrl(new D5 { Doc = dto, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = obj.ObjectUrl.ToUri() }, ref dataModel2);
+                    CssDocHandler.GetCssDocUrl(new CssDocParam { Doc = dto, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = obj.ObjectUrl.ToUri() }, ref dataModel2);
 
-                    dataModel2.A3.ForEach(item =>
+                    dataModel2.BgImgs.ForEach(item =>
                     {
                         try
                         {
                             var url = item.BgImgUrl;
 
-                            var result = dataModel.A12.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.BgImgUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -909,13 +909,13 @@ namespace Tool.Handler
                         catch (Exception) { }
                     });
 
-                    dataModel2.A5.ForEach(item =>
+                    dataModel2.Fonts.ForEach(item =>
                     {
                         try
                         {
                             var url = item.FontUrl;
 
-                            var result = dataModel.A13.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.FontUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
@@ -930,13 +930,13 @@ namespace Tool.Handler
                         catch (Exception) { }
                     });
 
-                    dataModel2.A1.ForEach(item =>
+                    dataModel2.Links.ForEach(item =>
                     {
                         try
                         {
                             var url = item.LinkUrl;
 
-                            var result = dataModel.A9.Find(p => IsEqual(p.ObjectUrl, url));
+                            var result = dataModel.LinkUrls.Find(p => IsEqual(p.ObjectUrl, url));
 
                             if (result?.FilePath != null && result.FileName != null)
                             {

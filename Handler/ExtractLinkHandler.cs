@@ -18,7 +18,7 @@ namespace Tool.Handler
         static readonly DtDa Da = new DtDa();
         static readonly DuDa DaUrl = new DuDa();
 
-        internal static void GetAllLinks(Action<D22> report)
+        internal static void GetAllLinks(Action<ProgressMessage> report)
         {
             StringUtil.Msg(report, Bp.Ia);
             List<Guid> documentGuids = DaUrl.GetList<D21>().Select(p => p.PageGuid).Distinct().ToList();
@@ -31,56 +31,56 @@ namespace Tool.Handler
                  join id in documentGuids on row.PageGuid equals id into temp
                  where !temp.Any()
                  select row).ToList();
-            List<D6> AllHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(E.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            List<D6> AllHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(AppState.BaseDirWithSlash + p.TempFilePath + p.TempFileName)).ToList();
             // Passed to Mes.ForEachTask as its task limit.
             const int taskLimit = 200;
             #region 抓取全部的连接
             UrlResourceHelper.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>
             {
-                D1 data = PageHtmlHandler.GetPageUrl(obj);
+                PageDataModel data = PageHtmlHandler.GetPageUrl(obj);
                 // Clears the parsed node and attribute references before the items are stored.
-                data.A1.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
+                data.Links.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
                 // Items flagged IsPreFile are dropped before storing.
-                data.A1.RemoveAll(p => p.IsPreFile);
-                data.A2.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
+                data.Links.RemoveAll(p => p.IsPreFile);
+                data.Scripts.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
                 //存储数据库
-                if (E.G9 == Dte.E)
+                if (CopySettings.Mode == Dte.E)
                 {
-                    if (E.G17)
+                    if (CopySettings.KeepBackgroundPictures)
                     {
-                        DaUrl.InsertBulk(data.A1);
-                        DaUrl.InsertBulk(data.A3);
+                        DaUrl.InsertBulk(data.Links);
+                        DaUrl.InsertBulk(data.BgImgs);
                     }
 
-                    DaUrl.InsertBulk(data.A4);
+                    DaUrl.InsertBulk(data.Pictures);
                 }
                 else
                 {
-                    DaUrl.InsertBulk(data.A1);
-                    DaUrl.InsertBulk(data.A2);
-                    DaUrl.InsertBulk(data.A3);
-                    DaUrl.InsertBulk(data.A4);
-                    DaUrl.InsertBulk(data.A5);
-                    DaUrl.InsertBulk(data.A6);
+                    DaUrl.InsertBulk(data.Links);
+                    DaUrl.InsertBulk(data.Scripts);
+                    DaUrl.InsertBulk(data.BgImgs);
+                    DaUrl.InsertBulk(data.Pictures);
+                    DaUrl.InsertBulk(data.Fonts);
+                    DaUrl.InsertBulk(data.Flashes);
                 }
 
-                if (E.G9 == Dte.E)
+                if (CopySettings.Mode == Dte.E)
                 {
-                    if (E.G17)
+                    if (CopySettings.KeepBackgroundPictures)
                     {
-                        DaUrl.InsertBulk(data.A9);
-                        DaUrl.InsertBulk(data.A12);
+                        DaUrl.InsertBulk(data.LinkUrls);
+                        DaUrl.InsertBulk(data.BgImgUrls);
                     }
-                    DaUrl.InsertBulk(data.A11);
+                    DaUrl.InsertBulk(data.PictureUrls);
                 }
                 else
                 {
-                    DaUrl.InsertBulk(data.A9);
-                    DaUrl.InsertBulk(data.A10);
-                    DaUrl.InsertBulk(data.A12);
-                    DaUrl.InsertBulk(data.A11);
-                    DaUrl.InsertBulk(data.A13);
-                    DaUrl.InsertBulk(data.A14);
+                    DaUrl.InsertBulk(data.LinkUrls);
+                    DaUrl.InsertBulk(data.ScriptUrls);
+                    DaUrl.InsertBulk(data.BgImgUrls);
+                    DaUrl.InsertBulk(data.PictureUrls);
+                    DaUrl.InsertBulk(data.FontUrls);
+                    DaUrl.InsertBulk(data.FlashUrls);
                 }
                 // Written last, after all of the page's rows are stored, so a page that fails
                 // part-way has no D21 row and is picked up again on the next run.
@@ -94,31 +94,31 @@ namespace Tool.Handler
             List<Guid> dbHrefGuids = aH1.Select(p => p.LinkGuid).ToList();
             List<Guid> dbHrefUrl = aH2.Select(p => p.LinkUrlGuid).ToList();
             #region 抓取css链接
-            D1 dataCss = new D1 { A1 = aH1, A9 = aH2 };
+            PageDataModel dataCss = new PageDataModel { Links = aH1, LinkUrls = aH2 };
             CssDocHandler.GetCssLinkByDocument(ref dataCss,
                 HttpService.GetRequestCss, report);
             // A link is kept only when its LinkGuid matches no stored link, so links already saved
             // from earlier runs are not inserted twice; with nothing stored, every link passes.
             List<D8> cssLinks = dbHrefGuids.Count == 0
-                ? dataCss.A1
-                : (from l in dataCss.A1
+                ? dataCss.Links
+                : (from l in dataCss.Links
                    join g in dbHrefGuids.DefaultIfEmpty() on l.LinkGuid equals g into temp
                    where temp.FirstOrDefault() == Guid.Empty
                    select l).ToList();
             DaUrl.InsertBulk(cssLinks);
-            DaUrl.InsertBulk(dataCss.A3);
-            DaUrl.InsertBulk(dataCss.A5);
+            DaUrl.InsertBulk(dataCss.BgImgs);
+            DaUrl.InsertBulk(dataCss.Fonts);
             // Same filter as for links, keyed on LinkUrlGuid, so each address already stored is
             // not added again.
             List<D9> cssHrefs = dbHrefUrl.Count == 0
-                ? dataCss.A9
-                : (from l in dataCss.A9
+                ? dataCss.LinkUrls
+                : (from l in dataCss.LinkUrls
                    join g in dbHrefUrl.DefaultIfEmpty() on l.LinkUrlGuid equals g into temp
                    where temp.FirstOrDefault() == Guid.Empty
                    select l).ToList();
             DaUrl.InsertBulk(cssHrefs);
-            DaUrl.InsertBulk(dataCss.A12);
-            DaUrl.InsertBulk(dataCss.A13);
+            DaUrl.InsertBulk(dataCss.BgImgUrls);
+            DaUrl.InsertBulk(dataCss.FontUrls);
             #endregion
 
             // File documents never get a D21 row, so a run over a reused cache meets them again;
@@ -130,7 +130,7 @@ namespace Tool.Handler
             // an earlier run is not added again.
             HashSet<string> dbFileUrls = new HashSet<string>(DaUrl.GetList<D20>().Select(p => p.ObjectUrl));
             List<D20> distinct = allDocument.Where(p => (p.FileCustomType == 2 ||
-                (E.G8 && p.FileCustomType == 3)) && !dbFileUrls.Contains(p.ObjectUrl)).ToDict(p => new { p.ObjectUrl }, p => p, true)
+                (CopySettings.KeepOtherAsFile && p.FileCustomType == 3)) && !dbFileUrls.Contains(p.ObjectUrl)).ToDict(p => new { p.ObjectUrl }, p => p, true)
                 .Select(m => new D20
                 {
                     FileUrlGuid = Guid.NewGuid(),

@@ -23,17 +23,17 @@ namespace Tool.Handler
         /// generate generate path and name for 
         /// D6, D9, D11, D15, D17, D19
         /// </summary>
-        internal static void Generate(Action<D22> report)
+        internal static void Generate(Action<ProgressMessage> report)
         {
             Eur error = GetErrorUrlResult();
             // In Dte.Second mode only files and pictures are handled. Background images are
-            // handled too only when E.G17 is set; pages, styles, scripts, fonts and flash are
+            // handled too only when CopySettings.KeepBackgroundPictures is set; pages, styles, scripts, fonts and flash are
             // skipped.
-            if (E.G9 == Dte.Second)
+            if (CopySettings.Mode == Dte.Second)
             {
                 GenerateFilePathName(report, error);
                 GeneratePicturePathName(report, error);
-                if (E.G17) // 判定背景是否单线程
+                if (CopySettings.KeepBackgroundPictures) // 判定背景是否单线程
                 {
                     GenerateBgImgPathName(report, error);
                 }
@@ -71,11 +71,11 @@ namespace Tool.Handler
             };
         }
 
-        internal static void GeneratePagePathName(Action<D22> report, Eur error)
+        internal static void GeneratePagePathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D6>();
             GeneratePathName<D6>(ref urls, GeneratePathNameCore.Page,
-                TypeEnum.Page, error.Page, p => p.FileName + E.C5, report);
+                TypeEnum.Page, error.Page, p => p.FileName + CopySettings.HtmlExtension, report);
 
             var list = DaUrl.GetList<D20>();
             // A page that is also stored as a D20 file takes that file's temp and final path and
@@ -91,9 +91,9 @@ namespace Tool.Handler
             }).ToList();
 
             StringUtil.Msg(report, Bp.Pa);
-            // In Dte.Thrid mode with E.G13 set, the first page in the list is renamed to Fns.Idn
+            // In Dte.Thrid mode with CopySettings.IndexPage set, the first page in the list is renamed to Fns.Idn
             // after all clash handling. The name is set directly, without the extension step.
-            if (E.G9 == Dte.Thrid && E.G13)
+            if (CopySettings.Mode == Dte.Thrid && CopySettings.IndexPage)
             {
                 var page = urls.FirstOrDefault();
                 if (page != null)
@@ -106,7 +106,7 @@ namespace Tool.Handler
         }
 
 
-        internal static void GenerateStyleLinkPathName(Action<D22> report, Eur error)
+        internal static void GenerateStyleLinkPathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D9>();
             // Nothing is generated or saved when there are no style links.
@@ -119,7 +119,7 @@ namespace Tool.Handler
             DaUrl.Upserts(urls);
         }
 
-        internal static void GenerateScriptPathName(Action<D22> report, Eur error)
+        internal static void GenerateScriptPathName(Action<ProgressMessage> report, Eur error)
         {
             // Script URLs are made distinct ignoring case, and each gets a new Guid. The D11 table
             // is truncated and refilled below, so it is rebuilt from D10 on every run.
@@ -140,7 +140,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D11>(urls);
         }
 
-        internal static void GeneratePicturePathName(Action<D22> report, Eur error)
+        internal static void GeneratePicturePathName(Action<ProgressMessage> report, Eur error)
         {
             // This is the same rebuild as for scripts: distinct URLs, new Guids, and the table
             // truncated and refilled.
@@ -162,7 +162,7 @@ namespace Tool.Handler
                     return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
                 }, report);
 
-            if (E.G9 == Dte.Second)
+            if (CopySettings.Mode == Dte.Second)
             {
                 GenerateImgPath(ref urls);
             }
@@ -172,7 +172,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D17>(urls);
         }
 
-        internal static void GenerateBgImgPathName(Action<D22> report, Eur error)
+        internal static void GenerateBgImgPathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D12>().Select(p => p.BgImgUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D13
@@ -190,7 +190,7 @@ namespace Tool.Handler
                     return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
                 }, report);
 
-            if (E.G9 == Dte.Second)
+            if (CopySettings.Mode == Dte.Second)
             {
                 GenerateImgPath(ref urls);
             }
@@ -200,7 +200,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D13>(urls);
         }
 
-        internal static void GenerateFontPathName(Action<D22> report, Eur error)
+        internal static void GenerateFontPathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D18>().Select(p => p.FontUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D19
@@ -225,7 +225,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D19>(urls);
         }
 
-        internal static void GenerateFlashPathName(Action<D22> report, Eur error)
+        internal static void GenerateFlashPathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D14>().Select(p => p.FlashUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D15
@@ -249,7 +249,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D15>(urls);
         }
 
-        internal static void GenerateFilePathName(Action<D22> report, Eur error)
+        internal static void GenerateFilePathName(Action<ProgressMessage> report, Eur error)
         {
             var urls = DaUrl.GetList<D20>();
             // Nothing is generated or saved when there are no files.
@@ -264,7 +264,7 @@ namespace Tool.Handler
                     return ext.IsWhiteSpace() ? p.FileName ?? "" : p.FileName + ext;
                 }, report);
 
-            if (E.G9 == Dte.Second)
+            if (CopySettings.Mode == Dte.Second)
             {
                 GenerateImgPath(ref urls);
             }
@@ -277,35 +277,35 @@ namespace Tool.Handler
         {
             internal static void Page(D6 item) // html page
             {
-                item.SetPathName(E.F1, TypeEnum.Page);
+                item.SetPathName(CopySettings.DefaultPageName, TypeEnum.Page);
             }
             internal static void Css(D9 item)
             {
-                item.SetPathName(E.F3, TypeEnum.Link);
+                item.SetPathName(CopySettings.DefaultStyleName, TypeEnum.Link);
             }
             internal static void Script(D11 item)
             {
-                item.SetPathName(E.F2, TypeEnum.Scriipt);
+                item.SetPathName(CopySettings.DefaultScriptName, TypeEnum.Scriipt);
             }
             internal static void Picture(D17 item)
             {
-                item.SetPathName(E.F4, TypeEnum.Picture);
+                item.SetPathName(CopySettings.DefaultPictureName, TypeEnum.Picture);
             }
             internal static void BgImg(D13 item)
             {
-                item.SetPathName(E.F5, TypeEnum.BgImg);
+                item.SetPathName(CopySettings.DefaultBgImgName, TypeEnum.BgImg);
             }
             internal static void Font(D19 item)
             {
-                item.SetPathName(E.F6, TypeEnum.Font);
+                item.SetPathName(CopySettings.DefaultFontName, TypeEnum.Font);
             }
             internal static void Flash(D15 item)
             {
-                item.SetPathName(E.F7, TypeEnum.Flash);
+                item.SetPathName(CopySettings.DefaultFlashName, TypeEnum.Flash);
             }
             internal static void File(D20 item)
             {
-                item.SetPathName(E.F8, TypeEnum.File);
+                item.SetPathName(CopySettings.DefaultFileName, TypeEnum.File);
             }
         }
 
@@ -333,7 +333,7 @@ namespace Tool.Handler
 
         static void GeneratePathName<T>(ref List<T> urls,
             Action<T> generatePathName, TypeEnum typeEnum, List<Eum> error,
-            Func<T, string> setNameExt, Action<D22> report) where T : IDbObject, new()
+            Func<T, string> setNameExt, Action<ProgressMessage> report) where T : IDbObject, new()
         {
             var typeEnumName = typeEnum.ToTypeName();
 
@@ -348,7 +348,7 @@ namespace Tool.Handler
             urls.Join(tmps, p => p.ObjectUrl, p => p.Url,
                 (p, q) =>
                 {
-                    if (!File.Exists(E.D5 + q.TempPathName + q.TempFileName))
+                    if (!File.Exists(AppState.BaseDirWithSlash + q.TempPathName + q.TempFileName))
                         return default(T);
 
                     p.TempFilePath = q.TempPathName;
@@ -372,7 +372,7 @@ namespace Tool.Handler
                     // to generatePathName.
                     if (!item.TempFilePath.IsWhiteSpace() && !item.TempFileName.IsWhiteSpace())
                     {
-                        item.Md5Value = (E.D5 + item.TempFilePath + item.TempFileName).ToFileMd5();
+                        item.Md5Value = (AppState.BaseDirWithSlash + item.TempFilePath + item.TempFileName).ToFileMd5();
                         generatePathName(item);
                     }
                 }
@@ -466,7 +466,7 @@ namespace Tool.Handler
             }
 
             // Md5Value is not white space/distinct
-            if (E.D3)
+            if (CopySettings.WriteSameContentOnce)
             {
                 var dupMd5 = urls.Where(p => p.FilePath != null && p.FileName != null && p.Md5Value != null)
                     .GroupBy(p => new

@@ -18,7 +18,7 @@ namespace Tool.Handler
     {
         static readonly DuDa DaUrl = new DuDa();
 
-        internal static void Download(Action<D22> report)
+        internal static void Download(Action<ProgressMessage> report)
         {
             Download<D11>(DaUrl.GetList<D10>().Select(p => p.ScriptUrl), TypeEnum.Scriipt, report);
             Download<D17>(DaUrl.GetList<D16>().Select(p => p.PictureUrl), TypeEnum.Picture, report);
@@ -28,7 +28,7 @@ namespace Tool.Handler
             Download<D20>(DaUrl.GetList<D20>().Select(p => p.ObjectUrl), TypeEnum.File, report);
         }
 
-        private static void Download<T>(IEnumerable<string> urls, TypeEnum type, Action<D22> report) where T : DbObject, new()
+        private static void Download<T>(IEnumerable<string> urls, TypeEnum type, Action<ProgressMessage> report) where T : DbObject, new()
         {
             var items = urls.Where(url => !url.IsWhiteSpace()).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new T { ObjectUrl = url, CreateDate = DateTime.Now }).ToList();

@@ -7,31 +7,31 @@ using LiteDB;
 namespace Tool.Models
 {
     /// <summary>
-    /// Everything found in pages and sheets: A1..A6 the references as read, A8..A15 the distinct
+    /// Everything found in pages and sheets: Links..Flashes the references as read, Pages..FileUrls the distinct
     /// objects with their output paths.
     /// </summary>
-    internal class D1
+    internal class PageDataModel
     {
-        public List<D8> A1 { get; set; } = new List<D8>();
-        public List<D10> A2 { get; set; } = new List<D10>();
-        public List<D12> A3 { get; set; } = new List<D12>();
-        public List<D16> A4 { get; set; } = new List<D16>();
-        public List<D18> A5 { get; set; } = new List<D18>();
-        public List<D14> A6 { get; set; } = new List<D14>();
-        public List<D6> A8 { get; set; } = new List<D6>();
-        public List<D9> A9 { get; set; } = new List<D9>();
-        public List<D11> A10 { get; set; } = new List<D11>();
-        public List<D17> A11 { get; set; } = new List<D17>();
-        public List<D13> A12 { get; set; } = new List<D13>();
-        public List<D19> A13 { get; set; } = new List<D19>();
-        public List<D15> A14 { get; set; } = new List<D15>();
-        public List<D20> A15 { get; set; } = new List<D20>();
+        public List<D8> Links { get; set; } = new List<D8>();
+        public List<D10> Scripts { get; set; } = new List<D10>();
+        public List<D12> BgImgs { get; set; } = new List<D12>();
+        public List<D16> Pictures { get; set; } = new List<D16>();
+        public List<D18> Fonts { get; set; } = new List<D18>();
+        public List<D14> Flashes { get; set; } = new List<D14>();
+        public List<D6> Pages { get; set; } = new List<D6>();
+        public List<D9> LinkUrls { get; set; } = new List<D9>();
+        public List<D11> ScriptUrls { get; set; } = new List<D11>();
+        public List<D17> PictureUrls { get; set; } = new List<D17>();
+        public List<D13> BgImgUrls { get; set; } = new List<D13>();
+        public List<D19> FontUrls { get; set; } = new List<D19>();
+        public List<D15> FlashUrls { get; set; } = new List<D15>();
+        public List<D20> FileUrls { get; set; } = new List<D20>();
     }
 
     /// <summary>
     /// A parsed page and the addresses its links resolve against.
     /// </summary>
-    internal class D3
+    internal class PageHtmlParam
     {
         public HtmlDocument Doc { get; set; }
         public Guid Guid { get; set; }
@@ -43,7 +43,7 @@ namespace Tool.Models
     /// <summary>
     /// A parsed style sheet and the address its links resolve against.
     /// </summary>
-    internal class D5
+    internal class CssDocParam
     {
         public StyleSheet Doc { get; set; }
         public Guid Guid { get; set; }
@@ -197,7 +197,7 @@ namespace Tool.Models
     /// <summary>
     /// A progress message.
     /// </summary>
-    internal class D22
+    internal class ProgressMessage
     {
         public string Message { get; set; }
     }

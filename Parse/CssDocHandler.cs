@@ -46,7 +46,7 @@ namespace Tool.Parse
         /// <para>3：请求css文件里的linkUrl链接</para>
         /// <para>4：重复第二步直到“网页css文件链接的链接的所有借口”不在“网页css文件的请求地址的集合”里</para>
         /// </summary>
-        internal static void GetCssLinkByDocument(ref D1 dataModel, Func<IDbObject, IRestResponse> getRequest, Action<D22> report)
+        internal static void GetCssLinkByDocument(ref PageDataModel dataModel, Func<IDbObject, IRestResponse> getRequest, Action<ProgressMessage> report)
         {
             // Each pass crawls the sheets found so far. New @import links found in a pass feed the
             // next pass, so the loop ends only when a pass finds no unseen sheet URL and clears
@@ -111,14 +111,14 @@ namespace Tool.Parse
         /// 
         /// <para>读取网页内的Css地址</para>
         /// </summary>
-        private static void GetCssDocUrls(ref D1 dataModel, Func<IDbObject, IRestResponse> getRequest, Action<D22> report)
+        private static void GetCssDocUrls(ref PageDataModel dataModel, Func<IDbObject, IRestResponse> getRequest, Action<ProgressMessage> report)
         {
             // A ref parameter cannot be captured in a lambda, so a local copy is used inside the
             // Where predicate.
-            D1 data = dataModel;
-            // A sheet counts as new when no URL already in A9 matches its LinkUrl, compared
+            PageDataModel data = dataModel;
+            // A sheet counts as new when no URL already in LinkUrls matches its LinkUrl, compared
             // case-insensitively.
-            List<D8> documentLink = dataModel.A1.Where(p => !data.A9.Exists(g => string.Equals(p.LinkUrl, g.ObjectUrl, StringComparison.OrdinalIgnoreCase))).ToList();//所有新的元素
+            List<D8> documentLink = dataModel.Links.Where(p => !data.LinkUrls.Exists(g => string.Equals(p.LinkUrl, g.ObjectUrl, StringComparison.OrdinalIgnoreCase))).ToList();//所有新的元素
 
             if (documentLink.Count == 0)
             {
@@ -132,7 +132,7 @@ namespace Tool.Parse
 
             // URLs are marked as seen before they are requested, so a failed request is not
             // retried on a later pass.
-            dataModel.A9.AddRange(linkUrls);
+            dataModel.LinkUrls.AddRange(linkUrls);
 
             //从linkUrls中根据文档的编码获取样式模型
             TypeEnum type = TypeEnum.CSS_LINK;
@@ -172,7 +172,7 @@ namespace Tool.Parse
 
             // A second local copy is needed because dataModel is a ref parameter and cannot be
             // captured by the lambda.
-            D1 dm = dataModel;
+            PageDataModel dm = dataModel;
             //依次读取Css文档地址的Css内容
             linkUrls.ForEachTask(linkUrl =>
             {
@@ -181,7 +181,7 @@ namespace Tool.Parse
                 {
                     // new Uri throws if ObjectUrl is not absolute. The Uri is the base that
                     // relative links in the sheet are resolved against.
-                    GetCssDocUrl(new D5 { Doc = text.AsStyleSheet(), Guid = linkUrl.LinkUrlGuid, Url = linkUrl.ObjectUrl, Uri = new Uri(linkUrl.ObjectUrl) }, ref dm);
+                    GetCssDocUrl(new CssDocParam { Doc = text.AsStyleSheet(), Guid = linkUrl.LinkUrlGuid, Url = linkUrl.ObjectUrl, Uri = new Uri(linkUrl.ObjectUrl) }, ref dm);
                 }
             }, msg => report.Msg(Bk.Sf + msg), batchCount);
         }
@@ -192,9 +192,9 @@ namespace Tool.Parse
         /// </summary>
         /// <param name="param">分析Css地址的参数</param>
         /// <param name="dataModel">数据模型</param>
-        internal static void GetCssDocUrl(D5 param, ref D1 dataModel)
+        internal static void GetCssDocUrl(CssDocParam param, ref PageDataModel dataModel)
         {
-            // Imports are added to A1, which the next pass of the outer loop scans for unseen
+            // Imports are added to Links, which the next pass of the outer loop scans for unseen
             // sheets.
             FromCssDoc.GetLinkUrl(param, ref dataModel);
             FromCssDoc.GetBgImgUrl(param, ref dataModel);

@@ -11,7 +11,7 @@ namespace Tool.Parse
         /// 
         /// <para>在网页源代码内获取字体文件链接</para>
         /// </summary>
-        internal static void GetFontUrl(D5 param, ref D1 dataModel)
+        internal static void GetFontUrl(CssDocParam param, ref PageDataModel dataModel)
         {
             // Only @font-face rules are scanned. A url() inside an ordinary style rule is
             // collected as a background image instead.
@@ -43,7 +43,7 @@ namespace Tool.Parse
                     }
                 }
             }
-            // An empty result leaves A5 untouched.
+            // An empty result leaves Fonts untouched.
             if (allFontUrls.Count == 0) {
                 return;
             }
@@ -52,18 +52,18 @@ namespace Tool.Parse
             // Unlike images and imports, font entries are added even when the resolved FontUrl is
             // empty.
             var fontUrls = allFontUrls.Select(href => new D18 { FontGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, FontHref = href, FontUrl = param.Uri.ToRelativeUrl(href), CreateDate = DateTime.Now }).ToList();
-            dataModel.A5.AddRange(fontUrls);
+            dataModel.Fonts.AddRange(fontUrls);
         }
 
         /// <summary>获取背景图片的链接
         /// 
         /// <para>只获取css文档里的背景图片</para>
         /// </summary>
-        internal static void GetBgImgUrl(D5 param, ref D1 dataModel)
+        internal static void GetBgImgUrl(CssDocParam param, ref PageDataModel dataModel)
         {
             var bgImgUrls = new System.Collections.Generic.List<string>();//在css文档中背景图片的链接
             // Every url() in any declaration of an ordinary style rule is collected, not only
-            // background properties. A cursor or list-style image is also stored in A3.
+            // background properties. A cursor or list-style image is also stored in BgImgs.
             foreach (var styleRule in param.Doc.StyleRules)
             {
                 foreach (var item in styleRule.Declarations)
@@ -94,7 +94,7 @@ namespace Tool.Parse
                 // A reference that does not resolve to a URL is skipped.
                 if (!string.IsNullOrWhiteSpace(relativeUrl))
                 {
-                    dataModel.A3.Add(new D12{ BgImgGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, BgImgHref = bgImgUrl, BgImgUrl = relativeUrl, CreateDate = DateTime.Now });
+                    dataModel.BgImgs.Add(new D12{ BgImgGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, BgImgHref = bgImgUrl, BgImgUrl = relativeUrl, CreateDate = DateTime.Now });
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace Tool.Parse
         /// 
         /// <para>读取css文档里面的链接</para>
         /// </summary>
-        internal static void GetLinkUrl(D5 param, ref D1 dataModel)
+        internal static void GetLinkUrl(CssDocParam param, ref PageDataModel dataModel)
         {
 
             // Only @import rules with a non-blank href are followed. Media queries on the import
@@ -115,9 +115,9 @@ namespace Tool.Parse
                 var relativeUrl = param.Uri.ToRelativeUrl(linkUrl);
                 if (!string.IsNullOrWhiteSpace(relativeUrl))
                 {
-                    // Adding to A1 is what makes the crawl recursive. The outer loop requests this
-                    // URL unless a case-insensitive match is already in A9.
-                    dataModel.A1.Add(new D8 { LinkGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, LinkHref = linkUrl, LinkUrl = relativeUrl, CreateDate = DateTime.Now });
+                    // Adding to Links is what makes the crawl recursive. The outer loop requests this
+                    // URL unless a case-insensitive match is already in LinkUrls.
+                    dataModel.Links.Add(new D8 { LinkGuid = Guid.NewGuid(), PageGuid = param.Guid, PageUrl = param.Url, LinkHref = linkUrl, LinkUrl = relativeUrl, CreateDate = DateTime.Now });
                 }
             }
         }

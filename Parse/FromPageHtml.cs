@@ -10,9 +10,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Text.RegularExpressions;
 using System.IO.MemoryMappedFiles;
 using ExCSS;
-using PageHtmlParam = Tool.Models.D3;
-using PageDataModel = Tool.Models.D1;
-using CssDocParam = Tool.Models.D5;
 using HyperLinkItem = Tool.Models.D7;
 using LinkItem = Tool.Models.D8;
 using ScriptItem = Tool.Models.D10;
@@ -328,7 +325,7 @@ namespace Tool.Parse
                         }
                     }
 
-                    dataModel.A4.Add(new PictureItem()
+                    dataModel.Pictures.Add(new PictureItem()
                     {
                         PictureGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -408,7 +405,7 @@ namespace Tool.Parse
 
                                 // All candidates from one attribute share the same HtmlAttribute.
                                 // No regex is applied, so IsReplace is left at its default.
-                                dataModel.A4.Add(new PictureItem()
+                                dataModel.Pictures.Add(new PictureItem()
                                 {
                                     PictureGuid = Guid.NewGuid(),
                                     PageGuid = param.Guid,
@@ -532,7 +529,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.A2.Add(new ScriptItem()
+                    dataModel.Scripts.Add(new ScriptItem()
                     {
                         ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -569,7 +566,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.A2.Add(new ScriptItem()
+                    dataModel.Scripts.Add(new ScriptItem()
                     {
                         ScriptGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -620,7 +617,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.A1.Add(new LinkItem()
+                    dataModel.Links.Add(new LinkItem()
                     {
                         LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -656,7 +653,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.A1.Add(new LinkItem()
+                    dataModel.Links.Add(new LinkItem()
                     {
                         LinkGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,
@@ -694,7 +691,7 @@ namespace Tool.Parse
                         continue;
                     }
 
-                    dataModel.A6.Add(new FlashItem()
+                    dataModel.Flashes.Add(new FlashItem()
                     {
                         FlashGuid = Guid.NewGuid(),
                         PageGuid = param.Guid,

@@ -7,8 +7,6 @@ using System.Collections.Concurrent;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
-using PageHtmlParam = Tool.Models.D3;
-using PageDataModel = Tool.Models.D1;
 using PageObjectItem = Tool.Models.D6;
 using JwtDecoder = Tool.Common.TokenReader;
 using KeyedBase64UrlEncoder = Tool.Common.SuffixEncoder;

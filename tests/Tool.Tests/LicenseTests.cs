@@ -55,31 +55,31 @@ namespace Tool.Tests
             {
                 var page = ParseTests.SavePage("http://site.test/", @"<a href=""one.html"">1</a><area href=""two.html""><a href=""gone.html"">3</a>
 <div style=""background:url(bg.png)""></div>");
-                var param = new D3 { Doc = page.ReadHtmlSheet().AsHtmlDocument(), ResUri = new Uri(page.ObjectUrl) };
+                var param = new PageHtmlParam { Doc = page.ReadHtmlSheet().AsHtmlDocument(), ResUri = new Uri(page.ObjectUrl) };
                 // Links of the first selector are kept, the other selectors are skipped.
                 Assert.Equal(new[] { "http://site.test/one.html", "http://site.test/gone.html" }, FromPageHtml.GetHyperLinkUrl(false, param, true, true).Select(p => p.PageHyperLinkToUrl));
                 // Inline styles are not read.
-                Assert.Empty(PageHtmlHandler.GetPageUrl(page).A3);
+                Assert.Empty(PageHtmlHandler.GetPageUrl(page).BgImgs);
 
                 // The first sheet is read, its import is not followed.
-                var data = new D1 { A1 = new List<D8> { new D8 { LinkUrl = "http://site.test/a.css" } } };
+                var data = new PageDataModel { Links = new List<D8> { new D8 { LinkUrl = "http://site.test/a.css" } } };
                 CssDocHandler.Next = true;
                 CssDocHandler.GetCssLinkByDocument(ref data, m => new RestResponse { Content = "@import 'b.css';", StatusCode = System.Net.HttpStatusCode.OK, ResponseStatus = ResponseStatus.Completed, RawBytes = new byte[1] }, null);
-                Assert.Equal(new[] { "http://site.test/a.css" }, data.A9.Select(p => p.ObjectUrl));
-                Assert.Equal(2, data.A1.Count);
+                Assert.Equal(new[] { "http://site.test/a.css" }, data.LinkUrls.Select(p => p.ObjectUrl));
+                Assert.Equal(2, data.Links.Count);
 
                 // A page that was not copied is linked to the top of the page.
                 AppState.StartUrl = TestSite.OutputRoot();
                 AppState.SaveDir = "out";
                 page.FilePath = "/";
                 page.FileName = "index.html";
-                E.A1 = false;
-                CreateWebsiteHandler.PageHandler.Create(new D1(), page, null);
+                CopySettings.OpenMissingPagesOnline = false;
+                CreateWebsiteHandler.PageHandler.Create(new PageDataModel(), page, null);
                 Assert.Contains(@"href=""#""", File.ReadAllText(UrlResourceHelper.GetSaveDirPath() + "/index.html"));
             }
             finally
             {
-                E.A1 = true;
+                CopySettings.OpenMissingPagesOnline = true;
                 Gv.A10 = 0;
                 Gv.A8 = null;
                 Gv.A9 = new List<KeyEntry>();
@@ -95,7 +95,7 @@ namespace Tool.Tests
         [Fact]
         public void KeyStoreRefusesASaveWhenTheClockWentBack()
         {
-            File.Delete(E.D5 + Qk.Fx);
+            File.Delete(AppState.BaseDirWithSlash + Qk.Fx);
             try
             {
                 Assert.True(new KaMiDa().AddKaMi("first", "salt"));
@@ -109,7 +109,7 @@ namespace Tool.Tests
             finally
             {
                 NewId.SetGenerator(new NewIdGenerator(new DateTimeTickProvider(), new BestPossibleWorkerIdProvider(), null, 0));
-                File.Delete(E.D5 + Qk.Fx);
+                File.Delete(AppState.BaseDirWithSlash + Qk.Fx);
             }
         }
 

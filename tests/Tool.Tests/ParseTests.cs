@@ -16,9 +16,9 @@ namespace Tool.Tests
         internal static D6 SavePage(string url, string html)
         {
             var path = "test-pages/";
-            Directory.CreateDirectory(E.D5 + path);
+            Directory.CreateDirectory(AppState.BaseDirWithSlash + path);
             var name = Guid.NewGuid().ToString("N");
-            File.WriteAllText(E.D5 + path + name, html);
+            File.WriteAllText(AppState.BaseDirWithSlash + path + name, html);
             return new D6 { ObjectUrl = url, ResUrl = url, PageGuid = Guid.NewGuid(), FileCustomType = 1, TempFilePath = path, TempFileName = name };
         }
 
@@ -34,13 +34,13 @@ namespace Tool.Tests
 
             var data = PageHtmlHandler.GetPageUrl(page);
 
-            Assert.Equal(new[] { "http://site.test/b/s.css", "http://site.test/b/old.css" }, data.A1.Select(p => p.LinkUrl));
-            Assert.Equal(new[] { 1, 2 }, data.A1.Select(p => p.LinkType));
-            Assert.Equal(new[] { "http://site.test/b/app.js", "http://site.test/b/old.js" }, data.A2.Select(p => p.ScriptUrl));
-            Assert.Equal(new[] { "http://site.test/b/p.png", "http://site.test/b/p1.png", "http://site.test/b/p2.png" }, data.A4.Select(p => p.PictureUrl));
-            Assert.Equal("http://site.test/b/m.swf", data.A6.Single().FlashUrl);
-            Assert.Equal(new[] { "http://site.test/b/bg.png", "http://site.test/b/head.png" }, data.A3.Select(p => p.BgImgUrl).OrderBy(p => p));
-            Assert.Equal("http://site.test/b/f.woff", data.A5.Single().FontUrl);
+            Assert.Equal(new[] { "http://site.test/b/s.css", "http://site.test/b/old.css" }, data.Links.Select(p => p.LinkUrl));
+            Assert.Equal(new[] { 1, 2 }, data.Links.Select(p => p.LinkType));
+            Assert.Equal(new[] { "http://site.test/b/app.js", "http://site.test/b/old.js" }, data.Scripts.Select(p => p.ScriptUrl));
+            Assert.Equal(new[] { "http://site.test/b/p.png", "http://site.test/b/p1.png", "http://site.test/b/p2.png" }, data.Pictures.Select(p => p.PictureUrl));
+            Assert.Equal("http://site.test/b/m.swf", data.Flashes.Single().FlashUrl);
+            Assert.Equal(new[] { "http://site.test/b/bg.png", "http://site.test/b/head.png" }, data.BgImgs.Select(p => p.BgImgUrl).OrderBy(p => p));
+            Assert.Equal("http://site.test/b/f.woff", data.Fonts.Single().FontUrl);
         }
     }
 }

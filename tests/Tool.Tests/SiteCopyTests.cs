@@ -72,7 +72,7 @@ namespace Tool.Tests
             using (var site = Site())
             {
                 AppState.ScheduleOptions = DateRangeOptions.Aaa;
-                var cache = E.D5 + CacheNaming.GetCacheDirectory("127.0.0.1");
+                var cache = AppState.BaseDirWithSlash + CacheNaming.GetCacheDirectory("127.0.0.1");
                 if (Directory.Exists(cache))
                 {
                     Directory.Delete(cache, true);
@@ -115,7 +115,7 @@ namespace Tool.Tests
             AppState.TempSaveDir = "test-cache/" + Guid.NewGuid().ToString("N");
             AppState.HostLookup.Clear();
             AppState.HostLookup.UnionWith(urls.Select(u => new Uri(u).Authority));
-            Directory.CreateDirectory(E.D5 + AppState.TempSaveDir);
+            Directory.CreateDirectory(AppState.BaseDirWithSlash + AppState.TempSaveDir);
         }
 
         [Fact]
@@ -139,7 +139,7 @@ namespace Tool.Tests
             NewTask("http://site.test/");
             var page = ParseTests.SavePage("http://site.test/", @"<a href=""a/one.html"">1</a><a href=""b/two.html"">2</a>
 <a href=""mailto:x@site.test"">m</a><a href=""http://other.test/three.html"">3</a>");
-            Func<bool, List<string>> links = all => FromPageHtml.GetHyperLinkUrl(all, new D3 { Doc = page.ReadHtmlSheet().AsHtmlDocument(), ResUri = new Uri(page.ObjectUrl) }, true, true)
+            Func<bool, List<string>> links = all => FromPageHtml.GetHyperLinkUrl(all, new PageHtmlParam { Doc = page.ReadHtmlSheet().AsHtmlDocument(), ResUri = new Uri(page.ObjectUrl) }, true, true)
                 .Select(p => p.PageHyperLinkToUrl).ToList();
             try
             {
@@ -192,11 +192,11 @@ namespace Tool.Tests
             var name32 = "http://h.test/" + new string('x', 32);
             var scripts = new Dictionary<string, string> { { name32 + "1.js", "a" }, { name32 + "2.js", "b" }, { "http://h.test/copy.js", "a" } };
             var path = AppState.TempSaveDir + "/3/";
-            Directory.CreateDirectory(E.D5 + path);
+            Directory.CreateDirectory(AppState.BaseDirWithSlash + path);
             foreach (var s in scripts)
             {
                 var name = Guid.NewGuid().ToString("N");
-                File.WriteAllText(E.D5 + path + name, s.Value);
+                File.WriteAllText(AppState.BaseDirWithSlash + path + name, s.Value);
                 new DuDa().InsertBulk(new List<D10> { new D10 { ScriptUrl = s.Key } });
                 new DmDa().InsertBulk(new List<D33> { new D33 { Url = s.Key, TempPathName = path, TempFileName = name, TypeEnum = (int)TypeEnum.Scriipt } });
             }
