@@ -9,7 +9,7 @@ namespace Tool.Common
     internal static class CopySettings
     {
         /// <summary>What the run copies.</summary>
-        internal static Dte Mode { get; set; } = Dte.All;
+        internal static CopyMode Mode { get; set; } = CopyMode.All;
         /// <summary>Picture mode keeps background pictures too.</summary>
         internal static bool KeepBackgroundPictures { get; set; }
         /// <summary>The first page is written under the index page name.</summary>

@@ -151,7 +151,7 @@ namespace Tool.Common
                 fileName = defaultName;
             }
             // HTML pages always sit at the root while paused.
-            if (AppState.IsPaused && typeEnum == Models.TypeEnum.Html)
+            if (AppState.IsPaused && typeEnum == Models.TypeEnum.Page)
             {
                 filePath = "/";
                 return;
@@ -162,16 +162,16 @@ namespace Tool.Common
             {
                 switch (typeEnum)
                 {
-                    case  Models.TypeEnum.Js:
+                    case  Models.TypeEnum.Scriipt:
                         filePath = SettingTexts.BodyText;
                         break;
-                    case Models.TypeEnum.Image:
+                    case Models.TypeEnum.Picture:
                         filePath = SettingTexts.QueryHintText;
                         break;
-                    case  Models.TypeEnum.Css:
+                    case  Models.TypeEnum.Link:
                         filePath = SettingTexts.VolumeText;
                         break;
-                    case Models.TypeEnum.Rich:
+                    case Models.TypeEnum.Flash:
                         filePath = SettingTexts.IndexRowText;
                         break;
                     case Models.TypeEnum.Font:
@@ -180,7 +180,7 @@ namespace Tool.Common
                     case Models.TypeEnum.Xml:
                         filePath = SettingTexts.KeyLabelText;
                         break;
-                    case Models.TypeEnum.Other:
+                    case Models.TypeEnum.File:
                         filePath = SettingTexts.GreetingText;
                         break;
                 }
@@ -219,19 +219,19 @@ namespace Tool.Common
         {
             switch (typeEnum)
             {
-                case Models.TypeEnum.Other:
+                case Models.TypeEnum.File:
                     break;
-                case Tool.Models.TypeEnum.Css:
+                case Tool.Models.TypeEnum.Link:
                     break;
                 case Tool.Models.TypeEnum.Font:
                     break;
-                case Models.TypeEnum.Html:
+                case Models.TypeEnum.Page:
                     break;
-                case Tool.Models.TypeEnum.Image:
+                case Tool.Models.TypeEnum.Picture:
                     break;
-                case Tool.Models.TypeEnum.Js:
+                case Tool.Models.TypeEnum.Scriipt:
                     break;
-                case Tool.Models.TypeEnum.Rich:
+                case Tool.Models.TypeEnum.Flash:
                     break;
                 case Tool.Models.TypeEnum.Xml:
                     break;

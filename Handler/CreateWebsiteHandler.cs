@@ -27,7 +27,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void CreateWebSite(Action<ProgressMessage> report)
         {
-            if (Mode == Dte._W)
+            if (Mode == CopyMode.Second)
             {
                 var dataModel = new PageDataModel
                 {
@@ -171,7 +171,7 @@ namespace Tool.Handler
                  join b in dataModel.FileUrls on a.ObjectUrl equals b.ObjectUrl into temp
                  where !temp.Any() && a.FileCustomType == 1
                  select a).ToList(),
-                TypeEnum.Pag, item => PageHandler.Create(dataModel, item, errors), report);
+                TypeEnum.Page, item => PageHandler.Create(dataModel, item, errors), report);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Link(PageDataModel dataModel, Action<ProgressMessage> report, Eur errors)
         {
-            GenerateFiles(dataModel.LinkUrls, TypeEnum.Lik, item => LinkHandler.Create(dataModel, item, errors), report);
+            GenerateFiles(dataModel.LinkUrls, TypeEnum.Link, item => LinkHandler.Create(dataModel, item, errors), report);
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Script(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.ScriptUrls, TypeEnum.Sct, CopyFile, report);
+            GenerateFiles(dataModel.ScriptUrls, TypeEnum.Scriipt, CopyFile, report);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Picture(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.PictureUrls, TypeEnum.Pit, CopyFile, report);
+            GenerateFiles(dataModel.PictureUrls, TypeEnum.Picture, CopyFile, report);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void BgImg(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.BgImgUrls, TypeEnum.BgI, CopyFile, report);
+            GenerateFiles(dataModel.BgImgUrls, TypeEnum.BgImg, CopyFile, report);
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Font(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.FontUrls, TypeEnum.Fnt, CopyFile, report);
+            GenerateFiles(dataModel.FontUrls, TypeEnum.Font, CopyFile, report);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Flash(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.FlashUrls, TypeEnum.Fsh, CopyFile, report);
+            GenerateFiles(dataModel.FlashUrls, TypeEnum.Flash, CopyFile, report);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void File(PageDataModel dataModel, Action<ProgressMessage> report)
         {
-            GenerateFiles(dataModel.FileUrls, TypeEnum.Fil, CopyFile, report);
+            GenerateFiles(dataModel.FileUrls, TypeEnum.File, CopyFile, report);
         }
 
 
@@ -334,14 +334,14 @@ namespace Tool.Handler
             // with the TypeEnum value for each group.
             var eur = new Eur
             {
-                Page = data.Where(p => p.TypeEnum == (int)TypeEnum.Pag).ToList(),
-                Link = data.Where(p => p.TypeEnum == (int)TypeEnum.Lik).ToList(),
-                Scriipt = data.Where(p => p.TypeEnum == (int)TypeEnum.Sct).ToList(),
-                Picture = data.Where(p => p.TypeEnum == (int)TypeEnum.Pit).ToList(),
-                BgImg = data.Where(p => p.TypeEnum == (int)TypeEnum.BgI).ToList(),
-                Font = data.Where(p => p.TypeEnum == (int)TypeEnum.Fnt).ToList(),
-                Flash = data.Where(p => p.TypeEnum == (int)TypeEnum.Fsh).ToList(),
-                File = data.Where(p => p.TypeEnum == (int)TypeEnum.Fil).ToList(),
+                Page = data.Where(p => p.TypeEnum == (int)TypeEnum.Page).ToList(),
+                Link = data.Where(p => p.TypeEnum == (int)TypeEnum.Link).ToList(),
+                Scriipt = data.Where(p => p.TypeEnum == (int)TypeEnum.Scriipt).ToList(),
+                Picture = data.Where(p => p.TypeEnum == (int)TypeEnum.Picture).ToList(),
+                BgImg = data.Where(p => p.TypeEnum == (int)TypeEnum.BgImg).ToList(),
+                Font = data.Where(p => p.TypeEnum == (int)TypeEnum.Font).ToList(),
+                Flash = data.Where(p => p.TypeEnum == (int)TypeEnum.Flash).ToList(),
+                File = data.Where(p => p.TypeEnum == (int)TypeEnum.File).ToList(),
             };
             return eur;
         }

@@ -44,7 +44,7 @@ namespace Tool.Handler
                 data.Links.RemoveAll(p => p.IsPreFile);
                 data.Scripts.ForEach(item => { item.HtmlAttribute = null; item.HtmlNode = null; });
                 //存储数据库
-                if (CopySettings.Mode == Dte.E)
+                if (CopySettings.Mode == CopyMode.Second)
                 {
                     if (CopySettings.KeepBackgroundPictures)
                     {
@@ -64,7 +64,7 @@ namespace Tool.Handler
                     DaUrl.InsertBulk(data.Flashes);
                 }
 
-                if (CopySettings.Mode == Dte.E)
+                if (CopySettings.Mode == CopyMode.Second)
                 {
                     if (CopySettings.KeepBackgroundPictures)
                     {

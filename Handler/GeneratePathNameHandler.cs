@@ -26,10 +26,10 @@ namespace Tool.Handler
         internal static void Generate(Action<ProgressMessage> report)
         {
             Eur error = GetErrorUrlResult();
-            // In Dte.Second mode only files and pictures are handled. Background images are
+            // In CopyMode.Second mode only files and pictures are handled. Background images are
             // handled too only when CopySettings.KeepBackgroundPictures is set; pages, styles, scripts, fonts and flash are
             // skipped.
-            if (CopySettings.Mode == Dte.Second)
+            if (CopySettings.Mode == CopyMode.Second)
             {
                 GenerateFilePathName(report, error);
                 GeneratePicturePathName(report, error);
@@ -91,9 +91,9 @@ namespace Tool.Handler
             }).ToList();
 
             StringUtil.Msg(report, Bp.Pa);
-            // In Dte.Thrid mode with CopySettings.IndexPage set, the first page in the list is renamed to Fns.Idn
+            // In CopyMode.Thrid mode with CopySettings.IndexPage set, the first page in the list is renamed to Fns.Idn
             // after all clash handling. The name is set directly, without the extension step.
-            if (CopySettings.Mode == Dte.Thrid && CopySettings.IndexPage)
+            if (CopySettings.Mode == CopyMode.Thrid && CopySettings.IndexPage)
             {
                 var page = urls.FirstOrDefault();
                 if (page != null)
@@ -162,7 +162,7 @@ namespace Tool.Handler
                     return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
                 }, report);
 
-            if (CopySettings.Mode == Dte.Second)
+            if (CopySettings.Mode == CopyMode.Second)
             {
                 GenerateImgPath(ref urls);
             }
@@ -190,7 +190,7 @@ namespace Tool.Handler
                     return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
                 }, report);
 
-            if (CopySettings.Mode == Dte.Second)
+            if (CopySettings.Mode == CopyMode.Second)
             {
                 GenerateImgPath(ref urls);
             }
@@ -264,7 +264,7 @@ namespace Tool.Handler
                     return ext.IsWhiteSpace() ? p.FileName ?? "" : p.FileName + ext;
                 }, report);
 
-            if (CopySettings.Mode == Dte.Second)
+            if (CopySettings.Mode == CopyMode.Second)
             {
                 GenerateImgPath(ref urls);
             }

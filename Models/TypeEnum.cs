@@ -1,8 +1,7 @@
 namespace Tool.Models
 {
     /// <summary>
-    /// The kinds of object a site is made of (01..08). The second and third sets of names are the
-    /// same kinds as other parts of the program call them.
+    /// The kinds of object a site is made of (01..08).
     /// </summary>
     internal enum TypeEnum
     {
@@ -14,36 +13,17 @@ namespace Tool.Models
         Font = 6,
         Flash = 7,
         File = 8,
-        Xml = 9,
-
-        Pag = Page,
-        Lik = Link,
-        Sct = Scriipt,
-        Pit = Picture,
-        BgI = BgImg,
-        Fnt = Font,
-        Fsh = Flash,
-        Fil = File,
-        CSS_LINK = Link,
-
-        Html = Page,
-        Css = Link,
-        Js = Scriipt,
-        Image = Picture,
-        Rich = Flash,
-        Other = File
+        Xml = 9
     }
 
     /// <summary>
     /// What a run copies: the whole site, only pictures, background pictures and files, or the
     /// whole site with the first page written as the index page.
     /// </summary>
-    internal enum Dte
+    internal enum CopyMode
     {
         All = 0,
-        E = 1,
-        Second = E,
-        _W = E,
+        Second = 1,
         Thrid = 2
     }
 

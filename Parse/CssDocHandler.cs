@@ -135,7 +135,7 @@ namespace Tool.Parse
             dataModel.LinkUrls.AddRange(linkUrls);
 
             //从linkUrls中根据文档的编码获取样式模型
-            TypeEnum type = TypeEnum.CSS_LINK;
+            TypeEnum type = TypeEnum.Link;
             bool isContent = type.IsContent();
             int batchCount = 100;
             linkUrls.ForBatch(batchCount, (items, start, end) =>
