@@ -2,8 +2,8 @@ namespace Tool.Common
 {
     internal class BatchTypes
     {
-        internal static string SingleBatch = ConfigKeys.Eh;
-        internal static string GroupedBatch = ConfigKeys.Hs;
-        internal static string PerUrlBatch = ConfigKeys.Cu;
+        internal static string SingleBatch = ConfigKeys.SingleBatchType;
+        internal static string GroupedBatch = ConfigKeys.HostBatchType;
+        internal static string PerUrlBatch = ConfigKeys.UrlBatchType;
     }
 }

@@ -46,10 +46,10 @@ namespace Tool.Common
             switch (AppState.ScheduleOptions)
             {
                 case DateRangeOptions.Aaa:
-                    k = ConfigKeys.Ee;
+                    k = ConfigKeys.SitePrefix;
                     break;
                 case DateRangeOptions.Ccc:
-                    k = ConfigKeys.Py;
+                    k = ConfigKeys.CopyPrefix;
                     break;
                 case DateRangeOptions.Bbb:
                     k = ConfigTexts.DisplayNameText;
@@ -58,7 +58,7 @@ namespace Tool.Common
                     k = ConfigTexts.DefaultFormatText;
                     break;
                 default:
-                    k = ConfigKeys.Bi;
+                    k = ConfigKeys.WebPrefix;
                     break;
             }
             // The domain is passed through ToExcludeInvalidCharacters before it becomes part of a
@@ -95,9 +95,9 @@ namespace Tool.Common
         /// <returns></returns>
         internal static string GetCacheDirectory(string dir)
         {
-            // Every result is rooted under "Cache\" followed by Eb.Fp, except for the default case
-            // below.
-            dir = @"Cache\" + Eb.Fp + dir;
+            // Every result is rooted under "Cache\" followed by PageIndexNames.CacheFolderPrefix,
+            // except for the default case below.
+            dir = @"Cache\" + PageIndexNames.CacheFolderPrefix + dir;
 
             string rv;
             var g = AppState.ScheduleOptions;

@@ -53,8 +53,8 @@ namespace Tool.Common
                 return new List<string>()
                 {
                     LookupTexts.GetA1(),
-                    ConfigKeys.Tn,
-                    ConfigKeys.Ca,
+                    ConfigKeys.HtmlContentType,
+                    ConfigKeys.CssContentType,
                     LookupTexts.GetA2(),
                     LookupTexts.GetA4(),
                     LookupTexts.RrText

@@ -24,63 +24,88 @@ namespace Tool.Common
         internal static int[] G15 { get => AppState.HeightRange; set => AppState.HeightRange = value; }
         internal static int[] G16 { get => AppState.SizeRangeKb; set => AppState.SizeRangeKb = value; }
         internal const string HtmlExtension = ".html";
-        internal const string DefaultPageName = "index", DefaultScriptName = "script", DefaultStyleName = "style", DefaultPictureName = "picture",
-            DefaultBgImgName = "bgimg", DefaultFontName = "font", DefaultFlashName = "flash", DefaultFileName = "file";
+        internal const string DefaultPageName = "index";
+        internal const string DefaultScriptName = "script";
+        internal const string DefaultStyleName = "style";
+        internal const string DefaultPictureName = "picture";
+        internal const string DefaultBgImgName = "bgimg";
+        internal const string DefaultFontName = "font";
+        internal const string DefaultFlashName = "flash";
+        internal const string DefaultFileName = "file";
     }
 
     /// <summary>
     /// Field and file names of the index databases, and the pre-link selector.
     /// </summary>
-    internal static class Qk
+    internal static class IndexNames
     {
-        internal const string Ne = "TypeEnum";
-        internal const string Ek = "ObjectUrl";
-        internal const string Df = "Du.db";
-        internal const string Fx = "Ka.db";
-        internal const string Hq = "/St.db";
-        internal static string Qj => GoWork.PreLinks;
-        internal static string Lp => "link[" + GoWork.PreLinks + "]";
-        internal const string Ug = "Writing ";
+        internal const string TypeEnumField = "TypeEnum";
+        internal const string ObjectUrlField = "ObjectUrl";
+        internal const string UrlDbFile = "Du.db";
+        internal const string KeyDbFile = "Ka.db";
+        internal const string StDbFile = "/St.db";
+        internal static string PreLinkSelector => "link[" + HtmlNames.PreLinks + "]";
+        internal const string WritingText = "Writing ";
     }
 
-    internal static class Sn
+    internal static class TempIndexNames
     {
-        internal const string Rm = "/Dm.db";
+        internal const string DbFile = "/Dm.db";
     }
 
-    internal static class Eb
+    internal static class PageIndexNames
     {
-        internal const string Bg = "/Dt.db";
-        internal const string Fp = "tmp_";
+        internal const string DbFile = "/Dt.db";
+        internal const string CacheFolderPrefix = "tmp_";
     }
 
     /// <summary>
     /// Extensions and progress texts of the naming step.
     /// </summary>
-    internal static class Ck
+    internal static class NamingTexts
     {
-        internal const string Uy = ".css", Nq = ".js", Ey = ".jpg", Ce = ".swf";
-        internal const string Rd = " files", Hj = "Checking ", Ds = " names", Bn = "Renaming ", Qw = "Naming ", Na = " files";
+        internal const string CssExtension = ".css";
+        internal const string JsExtension = ".js";
+        internal const string PictureExtension = ".jpg";
+        internal const string FlashExtension = ".swf";
+        internal const string HashedFiles = " files";
+        internal const string Checking = "Checking ";
+        internal const string Names = " names";
+        internal const string Renaming = "Renaming ";
+        internal const string Naming = "Naming ";
+        internal const string NamedFiles = " files";
     }
 
-    internal static class Bp
+    internal static class PathTexts
     {
-        internal const string Ia = "Reading pages", Sm = "Pages", Ja = "Hashing ";
-        internal const string Pa = "Page paths done", Gf = "Style sheet paths done", Wv = "Script paths done", Ww = "Picture paths done";
-        internal const string Jb = "Background picture paths done", Ry = "Font paths done", Qj = "Flash paths done", Dk = "File paths done";
+        internal const string ReadingPages = "Reading pages";
+        internal const string Pages = "Pages";
+        internal const string Hashing = "Hashing ";
+        internal const string Generating = "Generating ";
+        internal const string Paths = " paths";
+        internal const string PagePathsDone = "Page paths done";
+        internal const string StyleSheetPathsDone = "Style sheet paths done";
+        internal const string ScriptPathsDone = "Script paths done";
+        internal const string PicturePathsDone = "Picture paths done";
+        internal const string BgImgPathsDone = "Background picture paths done";
+        internal const string FontPathsDone = "Font paths done";
+        internal const string FlashPathsDone = "Flash paths done";
+        internal const string FilePathsDone = "File paths done";
     }
 
-    internal static class Bk
+    internal static class StyleSheetTexts
     {
-        internal const string Fa = "Style sheets done", Hi = "Style sheet ", Im = "Saved style sheet ", Sf = "Reading style sheets ";
+        internal const string Done = "Style sheets done";
+        internal const string StyleSheet = "Style sheet ";
+        internal const string Saved = "Saved style sheet ";
+        internal const string Reading = "Reading style sheets ";
     }
 
     /// <summary>
-    /// Progress texts, and the free mode's picture ranges (width and height in pixels, size in KB).
+    /// The free mode's picture ranges (width and height in pixels, size in KB).
     /// </summary>
     internal static class Wa
     {
-        internal const string Xw = "Generating ", Ec = " paths";
         internal const string Ql = "0", Aw = "1024", Jc = "300";
     }
 
@@ -108,22 +133,27 @@ namespace Tool.Common
 
     internal static class ConfigKeys
     {
-        internal const string Eh = "single", Hs = "host", Cu = "url";
-        internal const string So = "index.html";
-        internal const string Ee = "site", Py = "copy", Bi = "web";
-        internal const string Nq = "appSettings";
-        internal const string Tn = "text/html", Ca = "text/css";
+        internal const string SingleBatchType = "single";
+        internal const string HostBatchType = "host";
+        internal const string UrlBatchType = "url";
+        internal const string IndexFileName = "index.html";
+        internal const string SitePrefix = "site";
+        internal const string CopyPrefix = "copy";
+        internal const string WebPrefix = "web";
+        internal const string AppSettings = "appSettings";
+        internal const string HtmlContentType = "text/html";
+        internal const string CssContentType = "text/css";
     }
 
     internal static class PathParts
     {
-        internal const string Dr = "\\";
+        internal const string Backslash = "\\";
     }
 
     /// <summary>
     /// Tag and attribute names, and the patterns of tags written inside comments.
     /// </summary>
-    internal static class GoWork
+    internal static class HtmlNames
     {
         internal const string TagBase = "base", TagLink = "link", TagEmbed = "embed";
         internal const string Href = "href", Src = "src", Style = "style", Body = "body", PreLinks = "rel";

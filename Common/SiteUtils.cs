@@ -140,7 +140,7 @@ namespace Tool.Common
         internal static void SetConfigValue(string key, string value)
         {
             Configuration _cfg = ConfigurationManager.OpenExeConfiguration(Assembly.GetEntryAssembly()?.Location);
-            AppSettingsSection _cfaas = (AppSettingsSection)_cfg.GetSection(ConfigKeys.Nq);
+            AppSettingsSection _cfaas = (AppSettingsSection)_cfg.GetSection(ConfigKeys.AppSettings);
             _cfaas.Settings.Remove(key);
             _cfaas.Settings.Add(key, value);
             _cfg.Save();

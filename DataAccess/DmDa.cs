@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DmDa : BaseDb
     {
-        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{Sn.Rm}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{TempIndexNames.DbFile}";
 
         #region Litedb 操作
 
@@ -86,9 +86,9 @@ namespace Tool.DataAccess
 
             Db<D33>(db =>
             {
-                // The enum is compared by its int value on field Qk.Ne. Results are sorted newest
+                // The enum is compared by its int value on field IndexNames.TypeEnumField. Results are sorted newest
                 // CreateDate first.
-                tempUrlPathNameModels = db.Find(Query.EQ(Qk.Ne, type))
+                tempUrlPathNameModels = db.Find(Query.EQ(IndexNames.TypeEnumField, type))
                 .OrderByDescending(p => p.CreateDate).ToList();
 
             }, DbName);

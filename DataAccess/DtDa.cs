@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DtDa : BaseDb
     {
-        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{Eb.Bg}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{PageIndexNames.DbFile}";
 
         #region Litedb 操作
 
@@ -78,15 +78,15 @@ namespace Tool.DataAccess
         {
             bool isExis = false;
 
-            // Qk.Ek names the field that holds the URL. The match is exact.
-            Db<D6>(db => isExis = db.Exists(Query.EQ(Qk.Ek, url)), DbName);
+            // IndexNames.ObjectUrlField names the field that holds the URL. The match is exact.
+            Db<D6>(db => isExis = db.Exists(Query.EQ(IndexNames.ObjectUrlField, url)), DbName);
 
             return isExis;
         }
 
         internal void DeletePageUrlModel(string url)
         {
-            Db<D6>(db => db.DeleteMany(Query.EQ(Qk.Ek, url)), DbName);
+            Db<D6>(db => db.DeleteMany(Query.EQ(IndexNames.ObjectUrlField, url)), DbName);
         }
 
         internal int[] Kt()

@@ -8,7 +8,7 @@ namespace Tool.DataAccess
 {
     internal class DuDa : BaseDb
     {
-        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}/{Qk.Df}";
+        internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}/{IndexNames.UrlDbFile}";
 
         #region Litedb 操作
 

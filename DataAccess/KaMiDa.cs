@@ -17,7 +17,7 @@ namespace Tool.DataAccess
         /// <summary>
         /// 数据连接字符串
         /// </summary>
-        private static readonly string ConnString = $"{AppState.BaseDirWithSlash}{Qk.Fx}";
+        private static readonly string ConnString = $"{AppState.BaseDirWithSlash}{IndexNames.KeyDbFile}";
 
         /// <summary>
         /// Each call opens and disposes its own connection, so the data returned by func must be

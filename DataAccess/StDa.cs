@@ -10,7 +10,7 @@ namespace Tool.DataAccess
 {
     internal class StDa : BaseDb
     {
-        internal string DbName => $"{StringUtil.TrimEndSlash(AppState.BaseDirWithSlash)}{Qk.Hq}";
+        internal string DbName => $"{StringUtil.TrimEndSlash(AppState.BaseDirWithSlash)}{IndexNames.StDbFile}";
 
         #region Litedb 操作
 

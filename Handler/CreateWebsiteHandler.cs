@@ -13,7 +13,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
 using System.Data.SqlTypes;
-using static Tool.Common.Qk;
+using static Tool.Common.IndexNames;
 using static Tool.Common.CopySettings;
 using static Tool.Common.AppState;
 using static Tool.Models.Gv;
@@ -152,10 +152,10 @@ namespace Tool.Handler
             //一千
             var count = 1000;
             // The items are handed to ForEachTask together with a count of 1000. Each progress
-            // message is prefixed with Ug and the type name before it goes to the report callback.
+            // message is prefixed with WritingText and the type name before it goes to the report callback.
             objectUrlModels.ForEachTask(action,
 
-                   msg => report.Msg(Ug + typeName + @": " + msg), count);
+                   msg => report.Msg(WritingText + typeName + @": " + msg), count);
         }
 
         /// <summary>
@@ -378,9 +378,9 @@ namespace Tool.Handler
                     //Page
                     ReplacePageUrlModel(dataModel, obj, ref doc);
 
-                    // Elements matched by Lp whose Qj attribute contains any value from LaunchEntityParams.PreLinksList are
-                    // removed before the stylesheet links are rewritten. After that, only links
-                    // that remain in the document get rewritten.
+                    // Elements matched by PreLinkSelector whose rel attribute contains any value from
+                    // LaunchEntityParams.PreLinksList are removed before the stylesheet links are
+                    // rewritten. After that, only links that remain in the document get rewritten.
                     DeletePreLink(ref doc);
                     //Link
                     ReplaceLinkUrlModel(dataModel, obj, ref doc);
@@ -410,10 +410,10 @@ namespace Tool.Handler
             }
             static void DeletePreLink(ref HtmlDocument doc)
             {
-                // Every matched element must carry a Qj attribute. If one does not, reading Value
+                // Every matched element must carry a HtmlNames.PreLinks attribute. If one does not, reading Value
                 // throws, and nothing in this method catches it.
-                var preAllows = doc.QuerySelectorAll(Lp);
-                var deleteDatas = preAllows.Where(p => LaunchEntityParams.PreLinksList.Exists(val => p.Attributes[Qj].Value.IsContain(val))).ToList();
+                var preAllows = doc.QuerySelectorAll(PreLinkSelector);
+                var deleteDatas = preAllows.Where(p => LaunchEntityParams.PreLinksList.Exists(val => p.Attributes[HtmlNames.PreLinks].Value.IsContain(val))).ToList();
                 foreach (var item in deleteDatas)
                 {
                     item.Remove();

@@ -20,7 +20,7 @@ namespace Tool.Handler
 
         internal static void GetAllLinks(Action<ProgressMessage> report)
         {
-            StringUtil.Msg(report, Bp.Ia);
+            StringUtil.Msg(report, PathTexts.ReadingPages);
             List<Guid> documentGuids = DaUrl.GetList<D21>().Select(p => p.PageGuid).Distinct().ToList();
             List<D6> allDocument = Da.GetList<D6>();
             // A page counts as processed once a D21 row holds its PageGuid; the group join keeps
@@ -85,7 +85,7 @@ namespace Tool.Handler
                 // Written last, after all of the page's rows are stored, so a page that fails
                 // part-way has no D21 row and is picked up again on the next run.
                 DaUrl.Upsert(new D21 { Id = obj.Id, PageGuid = obj.PageGuid });
-            }), msg => { StringUtil.Msg(report, Bp.Sm + " " + msg); }, taskLimit);
+            }), msg => { StringUtil.Msg(report, PathTexts.Pages + " " + msg); }, taskLimit);
             #endregion
             // Read only after every page task is finished, so the CSS pass sees the links stored
             // by this run.

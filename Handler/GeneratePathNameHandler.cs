@@ -90,7 +90,7 @@ namespace Tool.Handler
                 return p;
             }).ToList();
 
-            StringUtil.Msg(report, Bp.Pa);
+            StringUtil.Msg(report, PathTexts.PagePathsDone);
             // In CopyMode.Thrid mode with CopySettings.IndexPage set, the first page in the list is renamed to Fns.Idn
             // after all clash handling. The name is set directly, without the extension step.
             if (CopySettings.Mode == CopyMode.Thrid && CopySettings.IndexPage)
@@ -113,9 +113,9 @@ namespace Tool.Handler
             if (urls.Count == 0) return;
 
             GeneratePathName<D9>(ref urls, GeneratePathNameCore.Css,
-                TypeEnum.Link, error.Link, p => p.FileName + Ck.Uy, report);
+                TypeEnum.Link, error.Link, p => p.FileName + NamingTexts.CssExtension, report);
 
-            StringUtil.Msg(report, Bp.Gf);
+            StringUtil.Msg(report, PathTexts.StyleSheetPathsDone);
             DaUrl.Upserts(urls);
         }
 
@@ -133,9 +133,9 @@ namespace Tool.Handler
                 .ToList();
 
             GeneratePathName<D11>(ref urls, GeneratePathNameCore.Script,
-                TypeEnum.Scriipt, error.Scriipt, p => p.FileName + Ck.Nq, report);
+                TypeEnum.Scriipt, error.Scriipt, p => p.FileName + NamingTexts.JsExtension, report);
 
-            StringUtil.Msg(report, Bp.Wv);
+            StringUtil.Msg(report, PathTexts.ScriptPathsDone);
             DaUrl.Trancate<D11>();
             DaUrl.InsertBulk<D11>(urls);
         }
@@ -158,8 +158,8 @@ namespace Tool.Handler
                 TypeEnum.Picture, error.Picture, p =>
                 {
                     var ext = p.ObjectUrl.GetUrlExtension();
-                    // An extension that is not a picture type is replaced by Ck.Ey.
-                    return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
+                    // An extension that is not a picture type is replaced by NamingTexts.PictureExtension.
+                    return p.FileName + (ext.IsPicture() ? ext : NamingTexts.PictureExtension);
                 }, report);
 
             if (CopySettings.Mode == CopyMode.Second)
@@ -167,7 +167,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            StringUtil.Msg(report, Bp.Ww);
+            StringUtil.Msg(report, PathTexts.PicturePathsDone);
             DaUrl.Trancate<D17>();
             DaUrl.InsertBulk<D17>(urls);
         }
@@ -187,7 +187,7 @@ namespace Tool.Handler
                 TypeEnum.BgImg, error.BgImg, p =>
                 {
                     var ext = p.ObjectUrl.GetUrlExtension();
-                    return p.FileName + (ext.IsPicture() ? ext : Ck.Ey);
+                    return p.FileName + (ext.IsPicture() ? ext : NamingTexts.PictureExtension);
                 }, report);
 
             if (CopySettings.Mode == CopyMode.Second)
@@ -195,7 +195,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            StringUtil.Msg(report, Bp.Jb);
+            StringUtil.Msg(report, PathTexts.BgImgPathsDone);
             DaUrl.Trancate<D13>();
             DaUrl.InsertBulk<D13>(urls);
         }
@@ -220,7 +220,7 @@ namespace Tool.Handler
                     return ext.IsWhiteSpace() ? p.FileName ?? "" : p.FileName + ext;
                 }, report);
 
-            StringUtil.Msg(report, Bp.Ry);
+            StringUtil.Msg(report, PathTexts.FontPathsDone);
             DaUrl.Trancate<D19>();
             DaUrl.InsertBulk<D19>(urls);
         }
@@ -240,11 +240,11 @@ namespace Tool.Handler
                 TypeEnum.Flash, error.Flash, p =>
                 {
                     var ext = p.ObjectUrl.GetUrlExtension();
-                    // A flash URL without an extension gets Ck.Ce.
-                    return ext.IsWhiteSpace() ? p.FileName + Ck.Ce : p.FileName + ext;
+                    // A flash URL without an extension gets NamingTexts.FlashExtension.
+                    return ext.IsWhiteSpace() ? p.FileName + NamingTexts.FlashExtension : p.FileName + ext;
                 }, report);
 
-            StringUtil.Msg(report, Bp.Qj);
+            StringUtil.Msg(report, PathTexts.FlashPathsDone);
             DaUrl.Trancate<D15>();
             DaUrl.InsertBulk<D15>(urls);
         }
@@ -269,7 +269,7 @@ namespace Tool.Handler
                 GenerateImgPath(ref urls);
             }
 
-            StringUtil.Msg(report, Bp.Dk);
+            StringUtil.Msg(report, PathTexts.FilePathsDone);
             DaUrl.Upserts(urls);
         }
 
@@ -323,8 +323,8 @@ namespace Tool.Handler
                 // content the same file name, which merges duplicates.
                 item.FilePath = "/"; // do not need static web folder name
                 var ext = item.ObjectUrl.GetUrlExtension();
-                // URLs without an extension get the default image extension Ck.Ey.
-                if (ext.IsWhiteSpace()) ext = Ck.Ey;  // only image
+                // URLs without an extension get the default image extension NamingTexts.PictureExtension.
+                if (ext.IsWhiteSpace()) ext = NamingTexts.PictureExtension;  // only image
                 item.FileName = item.Md5Value + ext;
             }
         }
@@ -342,7 +342,7 @@ namespace Tool.Handler
             // Batches of 2000 are used only to report progress in steps.
             var size = 2000;
 
-            StringUtil.Msg(report, $"{Wa.Xw}{typeEnumName}{Wa.Ec}");
+            StringUtil.Msg(report, $"{PathTexts.Generating}{typeEnumName}{PathTexts.Paths}");
 
             // set FileExtensionName,TempFilePath,TempFileName from DIC to links
             urls.Join(tmps, p => p.ObjectUrl, p => p.Url,
@@ -365,7 +365,7 @@ namespace Tool.Handler
             // set MD5
             urls.ForBatch(size, (rs, start, end) =>
             {
-                StringUtil.Msg(report, $"{Bp.Ja}{typeEnumName}{Ck.Rd}: {start}-{end}/{total}");
+                StringUtil.Msg(report, $"{PathTexts.Hashing}{typeEnumName}{NamingTexts.HashedFiles}: {start}-{end}/{total}");
                 foreach (var item in rs)
                 {
                     // Items without a downloaded temp file get no Md5Value here and are not passed
@@ -378,7 +378,7 @@ namespace Tool.Handler
                 }
             });
 
-            StringUtil.Msg(report, $"{Ck.Hj}{typeEnumName}{Ck.Ds}");
+            StringUtil.Msg(report, $"{NamingTexts.Checking}{typeEnumName}{NamingTexts.Names}");
 
             // FilePath and FileName with FileExtensionName are not white space/distinct
             var errorIndex = 0;
@@ -418,7 +418,7 @@ namespace Tool.Handler
                 var index = 0;
                 foreach (var row in duplicates)
                 {
-                    StringUtil.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {++index}/{duplicates.Count}");
+                    StringUtil.Msg(report, $"{NamingTexts.Renaming}{typeEnumName}{NamingTexts.Names}: {++index}/{duplicates.Count}");
 
                     var orders = dup.Where(p => p.FilePath.IsEqual(row.FilePath)
                         && p.FileName.IsEqual(row.FileName) && p.FileExtensionName.IsEquals(row.FileExtensionName))
@@ -486,7 +486,7 @@ namespace Tool.Handler
                         // Progress is reported only on every 10th group to limit messages.
                         if (index++ % 10 == 0)
                         {
-                            StringUtil.Msg(report, $"{Ck.Bn}{typeEnumName}{Ck.Ds}: {index}/{dupMd5.Count}");
+                            StringUtil.Msg(report, $"{NamingTexts.Renaming}{typeEnumName}{NamingTexts.Names}: {index}/{dupMd5.Count}");
                         }
 
                         // Since every item in a group shares Md5Value, each item after the first
@@ -537,7 +537,7 @@ namespace Tool.Handler
             // names. Items with an empty FileName keep it empty.
             urls.ForBatch(size, (items, start, end) =>
             {
-                StringUtil.Msg(report, $"{Ck.Qw}{typeEnumName}{Ck.Na}: {start}-{end}/{total}");
+                StringUtil.Msg(report, $"{NamingTexts.Naming}{typeEnumName}{NamingTexts.NamedFiles}: {start}-{end}/{total}");
                 foreach (var item in items)
                 {
                     if (!item.FileName.IsWhiteSpace())

@@ -203,7 +203,7 @@ namespace Tool.Models
     }
 
     /// <summary>
-    /// The temp copy of a downloaded address; its kind is stored as an int in the field Qk.Ne.
+    /// The temp copy of a downloaded address; its kind is stored as an int in the field IndexNames.TypeEnumField.
     /// </summary>
     internal class D33 : IDb
     {

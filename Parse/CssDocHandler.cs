@@ -123,7 +123,7 @@ namespace Tool.Parse
             if (documentLink.Count == 0)
             {
                 Next = false;
-                report.Msg(Bk.Fa);
+                report.Msg(StyleSheetTexts.Done);
                 return;
             }
             // The same sheet linked from several pages is requested only once. Duplicates are
@@ -147,7 +147,7 @@ namespace Tool.Parse
                 modelItem.ForEachTask(item =>
                 {
                     IRestResponse request = getRequest(item);
-                    report.Msg($"{Bk.Hi}{item.ToStatusCodeString()}{number}/{linkUrls.Count}：{item.ObjectUrl.ToPathQuery()}");
+                    report.Msg($"{StyleSheetTexts.StyleSheet}{item.ToStatusCodeString()}{number}/{linkUrls.Count}：{item.ObjectUrl.ToPathQuery()}");
 
                     #region 编码
                     // Fonts are binary and may have whitespace-only text content, so they still
@@ -165,7 +165,7 @@ namespace Tool.Parse
                     return request;
                 }, type, report, (model, isParse) =>
                 {
-                    report.Msg($"{Bk.Im}{number}/{linkUrls.Count}：{model.ObjectUrl.ToPathQuery()}");
+                    report.Msg($"{StyleSheetTexts.Saved}{number}/{linkUrls.Count}：{model.ObjectUrl.ToPathQuery()}");
                     number++;
                 }, isContent);
             });
@@ -183,7 +183,7 @@ namespace Tool.Parse
                     // relative links in the sheet are resolved against.
                     GetCssDocUrl(new CssDocParam { Doc = text.AsStyleSheet(), Guid = linkUrl.LinkUrlGuid, Url = linkUrl.ObjectUrl, Uri = new Uri(linkUrl.ObjectUrl) }, ref dm);
                 }
-            }, msg => report.Msg(Bk.Sf + msg), batchCount);
+            }, msg => report.Msg(StyleSheetTexts.Reading + msg), batchCount);
         }
 
         /// <summary>抓取css文件的源代码的链接

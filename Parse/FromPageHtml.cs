@@ -31,11 +31,11 @@ namespace Tool.Parse
         /// </summary>
         private static void SetBaseHref(ref PageHtmlParam param)
         {
-            var link = param.Doc.QuerySelector(GoWork.TagBase);
+            var link = param.Doc.QuerySelector(HtmlNames.TagBase);
 
             // The attribute name is lower-cased before comparison, so HREF and Href on the base
             // tag are also found.
-            var baseLink = link?.Attributes.FirstOrDefault(attr => attr.Name.ToLower() == GoWork.Href);
+            var baseLink = link?.Attributes.FirstOrDefault(attr => attr.Name.ToLower() == HtmlNames.Href);
 
             if (baseLink != null && Uri.TryCreate(param.ResUri, baseLink.Value, out var baseUrl))
             {
@@ -45,7 +45,7 @@ namespace Tool.Parse
 
         internal static void RemovePageBaseTag(ref HtmlDocument doc)
         {
-            var link = doc.QuerySelector(GoWork.TagBase);
+            var link = doc.QuerySelector(HtmlNames.TagBase);
 
             link?.Remove();
         }
@@ -164,7 +164,7 @@ namespace Tool.Parse
                             {
                                 // With no match, href and src attributes keep their raw value. Any
                                 // other attribute has nothing usable, so the node is skipped.
-                                if (!attribute.Name.IsEqual(GoWork.Href) && !attribute.Name.IsEqual(GoWork.Src))
+                                if (!attribute.Name.IsEqual(HtmlNames.Href) && !attribute.Name.IsEqual(HtmlNames.Src))
                                 {
                                     continue;
                                 }
@@ -289,7 +289,7 @@ namespace Tool.Parse
                             {
                                 // With no regex match, only a src attribute keeps its raw value.
                                 // Any other attribute skips the node.
-                                if (!attribute.Name.IsEqual(GoWork.Src))
+                                if (!attribute.Name.IsEqual(HtmlNames.Src))
                                 {
                                     continue;
                                 }
@@ -432,17 +432,17 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            List<string> textLists = param.Doc.QuerySelectorAll(GoWork.Style).Select(p => p.InnerText).ToList();
+            List<string> textLists = param.Doc.QuerySelectorAll(HtmlNames.Style).Select(p => p.InnerText).ToList();
 
             // Element and attribute names are compared exactly here, with no case folding. A
             // missing attribute contributes null, which string.Join writes as an empty string.
-            List<string> values1 = param.Doc.QuerySelectorAll("[" + GoWork.Style + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == GoWork.Style)?.Value).ToList();
+            List<string> values1 = param.Doc.QuerySelectorAll("[" + HtmlNames.Style + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == HtmlNames.Style)?.Value).ToList();
 
             // Inline declarations are joined with ";" and wrapped in a single rule whose selector
-            // is "." followed by GoWork.Body, so the CSS parser accepts them as declarations. For
+            // is "." followed by HtmlNames.Body, so the CSS parser accepts them as declarations. For
             // example, style="color:red" and style="background:url(x.png)" become one rule
             // containing "color:red;background:url(x.png)".
-            var values2 = "." + GoWork.Body + "{" + string.Join(";", values1) + "}}";
+            var values2 = "." + HtmlNames.Body + "{" + string.Join(";", values1) + "}}";
 
             List<string> results = new List<string>();
 
@@ -510,7 +510,7 @@ namespace Tool.Parse
                             {
                                 // With no regex match, only a src attribute keeps its raw value.
                                 // Any other attribute skips the node.
-                                if (!attribute.Name.IsEqual(GoWork.Src))
+                                if (!attribute.Name.IsEqual(HtmlNames.Src))
                                 {
                                     continue;
                                 }
@@ -589,18 +589,18 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            var nodes = param.Doc.QuerySelectorAll(GoWork.TagLink);
+            var nodes = param.Doc.QuerySelectorAll(HtmlNames.TagLink);
 
             foreach (var node in nodes)
             {
-                var attribute = node.Attributes.FirstOrDefault(attr => attr.Name == GoWork.Href);
+                var attribute = node.Attributes.FirstOrDefault(attr => attr.Name == HtmlNames.Href);
 
                 if (attribute != null)
                 {
                     var isPreFile = false;
                     // A link is flagged IsPreFile when its PreLinks attribute contains any entry
                     // of PreLinksList, tested as a substring.
-                    var expLinks = node.Attributes.FirstOrDefault(attr => attr.Name == GoWork.PreLinks);
+                    var expLinks = node.Attributes.FirstOrDefault(attr => attr.Name == HtmlNames.PreLinks);
                     if (expLinks != null)
                     {
                         if (LaunchEntityParams.PreLinksList.Exists(p => expLinks.Value.IsContain(p)))
@@ -675,11 +675,11 @@ namespace Tool.Parse
         {
             SetBaseHref(ref param);
 
-            var m = param.Doc.QuerySelectorAll(GoWork.TagEmbed);
+            var m = param.Doc.QuerySelectorAll(HtmlNames.TagEmbed);
 
             foreach (var node in m)
             {
-                var attribute = node.Attributes.FirstOrDefault(attr => attr.Name == GoWork.Src);
+                var attribute = node.Attributes.FirstOrDefault(attr => attr.Name == HtmlNames.Src);
 
                 if (attribute != null)
                 {

@@ -16,8 +16,8 @@ namespace Tool.Parse
         /// Both patterns are compiled once, case-insensitive, with Singleline so that "." also
         /// matches newlines and a tag may span several lines.
         /// </summary>
-        private static readonly Regex RegexScript = new Regex(GoWork.ScriptInfoPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        private static readonly Regex RegexLink = new Regex(GoWork.LinkInfoPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex RegexScript = new Regex(HtmlNames.ScriptInfoPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex RegexLink = new Regex(HtmlNames.LinkInfoPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
         
         /// <summary>
         /// Returns every comment node in document order, including comments nested inside elements.
@@ -63,7 +63,7 @@ namespace Tool.Parse
                 {
                     HtmlNode html = HtmlNode.CreateNode(valueAll);
 
-                    var urlAttr = html.Attributes.FirstOrDefault(attr => attr.Name == GoWork.Src);
+                    var urlAttr = html.Attributes.FirstOrDefault(attr => attr.Name == HtmlNames.Src);
 
                     if (urlAttr == null)
                     {
@@ -99,7 +99,7 @@ namespace Tool.Parse
 
                     // The attribute name is compared exactly, and a match without href adds
                     // nothing.
-                    var urlAttr = html.Attributes.FirstOrDefault(attr => attr.Name == GoWork.Href);
+                    var urlAttr = html.Attributes.FirstOrDefault(attr => attr.Name == HtmlNames.Href);
 
                     if (urlAttr == null)
                     {

@@ -95,7 +95,7 @@ namespace Tool.Tests
         [Fact]
         public void KeyStoreRefusesASaveWhenTheClockWentBack()
         {
-            File.Delete(AppState.BaseDirWithSlash + Qk.Fx);
+            File.Delete(AppState.BaseDirWithSlash + IndexNames.KeyDbFile);
             try
             {
                 Assert.True(new KaMiDa().AddKaMi("first", "salt"));
@@ -109,7 +109,7 @@ namespace Tool.Tests
             finally
             {
                 NewId.SetGenerator(new NewIdGenerator(new DateTimeTickProvider(), new BestPossibleWorkerIdProvider(), null, 0));
-                File.Delete(AppState.BaseDirWithSlash + Qk.Fx);
+                File.Delete(AppState.BaseDirWithSlash + IndexNames.KeyDbFile);
             }
         }
 
