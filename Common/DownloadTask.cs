@@ -68,7 +68,7 @@ namespace Tool.Common
                 saved?.Invoke(item, true);
             });
 
-            var da = new DmDa();
+            var da = new TempFileDa();
             da.InsertBulk(rows);
             da.InsertBulk(errors);
         }

@@ -84,7 +84,7 @@ namespace Tool.Common
             {
                 _bms.Add(new UrlBatch()
                 {
-                    Bu = urls
+                    Urls = urls
                 });
             }
             else if (batType.IsEquals(BatchTypes.GroupedBatch))
@@ -95,7 +95,7 @@ namespace Tool.Common
                     Value = new Uri(p).Host,
                 }).ToList().GroupBy(p => p.Value, (p, q) => new { p, q }).Select(m => new UrlBatch()
                 {
-                    Bu = m.q.Select(g => g.Key).ToList()
+                    Urls = m.q.Select(g => g.Key).ToList()
                 }).ToList();
                 _bms.AddRange(_q);
             }
@@ -103,7 +103,7 @@ namespace Tool.Common
             {
                 List<UrlBatch> _q = urls.Select(m => new UrlBatch()
                 {
-                    Bu = new List<string>() { m }
+                    Urls = new List<string>() { m }
                 }).ToList();
                 _bms.AddRange(_q);
             }

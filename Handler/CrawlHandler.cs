@@ -17,7 +17,7 @@ namespace Tool.Handler
     /// </summary>
     internal class CrawlHandler
     {
-        static readonly DtDa Da = new DtDa();
+        static readonly PageObjectDa Da = new PageObjectDa();
 
         internal static void Crawl(List<string> startUrls, Action<ProgressMessage> report)
         {

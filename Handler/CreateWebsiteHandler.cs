@@ -138,7 +138,7 @@ namespace Tool.Handler
         /// <summary>
         /// A single shared data-access instance is used by every generation step.
         /// </summary>
-        private static readonly DuDa DaUrl = new DuDa();
+        private static readonly UrlDa DaUrl = new UrlDa();
 
         private static void GenerateFiles<T>(List<T> objectUrlModels, TypeEnum typeEnum, Action<T> action, Action<ProgressMessage> report) where T : IDbObject, new()
         {
@@ -161,7 +161,7 @@ namespace Tool.Handler
         /// <summary>
         /// 页面 01
         /// </summary>
-        internal static void Page(PageDataModel dataModel, Action<ProgressMessage> report, Eur errors)
+        internal static void Page(PageDataModel dataModel, Action<ProgressMessage> report, ErrorUrlResult errors)
         {
             // Only pages with FileCustomType 1 are generated, and any page whose ObjectUrl also
             // appears in the file list FileUrls is left out. This keeps a URL that was stored as a
@@ -177,7 +177,7 @@ namespace Tool.Handler
         /// <summary>
         /// 文件夹Css 02
         /// </summary>
-        internal static void Link(PageDataModel dataModel, Action<ProgressMessage> report, Eur errors)
+        internal static void Link(PageDataModel dataModel, Action<ProgressMessage> report, ErrorUrlResult errors)
         {
             GenerateFiles(dataModel.LinkUrls, TypeEnum.Link, item => LinkHandler.Create(dataModel, item, errors), report);
         }
@@ -324,15 +324,15 @@ namespace Tool.Handler
             }
         }
 
-        private static Eur GetErrorUrlResult()
+        private static ErrorUrlResult GetErrorUrlResult()
         {
-            var dmDa = new DmDa();
+            var dmDa = new TempFileDa();
 
             var data = dmDa.GetList<Eum>();
 
             // The recorded error URLs are split by resource type, comparing the stored integer
             // with the TypeEnum value for each group.
-            var eur = new Eur
+            var eur = new ErrorUrlResult
             {
                 Page = data.Where(p => p.TypeEnum == (int)TypeEnum.Page).ToList(),
                 Link = data.Where(p => p.TypeEnum == (int)TypeEnum.Link).ToList(),
@@ -354,7 +354,7 @@ namespace Tool.Handler
             /// <summary>
             /// 页面替换Url
             /// </summary>
-            internal static void Create(PageDataModel dataModel, D6 obj, Eur errors)
+            internal static void Create(PageDataModel dataModel, D6 obj, ErrorUrlResult errors)
             {
                 var content = obj.ReadHtmlSheet();
 
@@ -871,7 +871,7 @@ namespace Tool.Handler
             /// <summary>
             /// 文件夹Css替换Url
             /// </summary>
-            internal static void Create(PageDataModel dataModel, D9 obj, Eur errors)
+            internal static void Create(PageDataModel dataModel, D9 obj, ErrorUrlResult errors)
             {
                 // Stylesheets are parsed only to locate their URLs. The rewriting itself is done
                 // as text on the original stylesheet, so its formatting is kept.

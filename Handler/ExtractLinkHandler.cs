@@ -15,8 +15,8 @@ namespace Tool.Handler
 {
     class ExtractLinkHandler
     {
-        static readonly DtDa Da = new DtDa();
-        static readonly DuDa DaUrl = new DuDa();
+        static readonly PageObjectDa Da = new PageObjectDa();
+        static readonly UrlDa DaUrl = new UrlDa();
 
         internal static void GetAllLinks(Action<ProgressMessage> report)
         {

@@ -16,8 +16,8 @@ namespace Tool.Handler
     /// </summary>
     internal class GeneratePathNameHandler
     {
-        static readonly DmDa Da = new DmDa();
-        static readonly DuDa DaUrl = new DuDa();
+        static readonly TempFileDa Da = new TempFileDa();
+        static readonly UrlDa DaUrl = new UrlDa();
 
         /// <summary>
         /// generate generate path and name for 
@@ -25,7 +25,7 @@ namespace Tool.Handler
         /// </summary>
         internal static void Generate(Action<ProgressMessage> report)
         {
-            Eur error = GetErrorUrlResult();
+            ErrorUrlResult error = GetErrorUrlResult();
             // In CopyMode.Second mode only files and pictures are handled. Background images are
             // handled too only when CopySettings.KeepBackgroundPictures is set; pages, styles, scripts, fonts and flash are
             // skipped.
@@ -52,13 +52,13 @@ namespace Tool.Handler
             GenerateFlashPathName(report, error);
         }
 
-        private static Eur GetErrorUrlResult()
+        private static ErrorUrlResult GetErrorUrlResult()
         {
             // Error URLs are loaded once and split by TypeEnum, so each generator gets only its
             // own type.
-            var error = new DmDa().GetList<Eum>();
+            var error = new TempFileDa().GetList<Eum>();
 
-            return new Eur
+            return new ErrorUrlResult
             {
                 Page = error.Where(p => p.TypeEnum == (int)TypeEnum.Page).ToList(),
                 Link = error.Where(p => p.TypeEnum == (int)TypeEnum.Link).ToList(),
@@ -71,7 +71,7 @@ namespace Tool.Handler
             };
         }
 
-        internal static void GeneratePagePathName(Action<ProgressMessage> report, Eur error)
+        internal static void GeneratePagePathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D6>();
             GeneratePathName<D6>(ref urls, GeneratePathNameCore.Page,
@@ -106,7 +106,7 @@ namespace Tool.Handler
         }
 
 
-        internal static void GenerateStyleLinkPathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateStyleLinkPathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D9>();
             // Nothing is generated or saved when there are no style links.
@@ -119,7 +119,7 @@ namespace Tool.Handler
             DaUrl.Upserts(urls);
         }
 
-        internal static void GenerateScriptPathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateScriptPathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             // Script URLs are made distinct ignoring case, and each gets a new Guid. The D11 table
             // is truncated and refilled below, so it is rebuilt from D10 on every run.
@@ -140,7 +140,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D11>(urls);
         }
 
-        internal static void GeneratePicturePathName(Action<ProgressMessage> report, Eur error)
+        internal static void GeneratePicturePathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             // This is the same rebuild as for scripts: distinct URLs, new Guids, and the table
             // truncated and refilled.
@@ -172,7 +172,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D17>(urls);
         }
 
-        internal static void GenerateBgImgPathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateBgImgPathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D12>().Select(p => p.BgImgUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D13
@@ -200,7 +200,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D13>(urls);
         }
 
-        internal static void GenerateFontPathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateFontPathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D18>().Select(p => p.FontUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D19
@@ -225,7 +225,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D19>(urls);
         }
 
-        internal static void GenerateFlashPathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateFlashPathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D14>().Select(p => p.FlashUrl).Distinct(StringComparer.OrdinalIgnoreCase)
                 .Select(url => new D15
@@ -249,7 +249,7 @@ namespace Tool.Handler
             DaUrl.InsertBulk<D15>(urls);
         }
 
-        internal static void GenerateFilePathName(Action<ProgressMessage> report, Eur error)
+        internal static void GenerateFilePathName(Action<ProgressMessage> report, ErrorUrlResult error)
         {
             var urls = DaUrl.GetList<D20>();
             // Nothing is generated or saved when there are no files.

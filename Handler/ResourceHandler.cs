@@ -16,7 +16,7 @@ namespace Tool.Handler
     /// </summary>
     internal class ResourceHandler
     {
-        static readonly DuDa DaUrl = new DuDa();
+        static readonly UrlDa DaUrl = new UrlDa();
 
         internal static void Download(Action<ProgressMessage> report)
         {

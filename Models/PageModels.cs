@@ -230,7 +230,7 @@ namespace Tool.Models
     /// <summary>
     /// The failed addresses by kind.
     /// </summary>
-    internal class Eur
+    internal class ErrorUrlResult
     {
         public List<Eum> Page { get; set; }
         public List<Eum> Link { get; set; }

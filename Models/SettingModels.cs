@@ -33,7 +33,7 @@ namespace Tool.Models
     /// </summary>
     internal class UrlBatch
     {
-        public List<string> Bu { get; set; }
+        public List<string> Urls { get; set; }
     }
 
     /// <summary>

@@ -39,9 +39,9 @@ namespace Tool.Tests
         {
             var urls = new List<string> { "http://a.test/1", "http://b.test/", "http://a.test/2" };
 
-            Assert.Equal(new[] { 3 }, SiteUtils.GetUrlBatches(urls, BatchTypes.SingleBatch).Select(b => b.Bu.Count));
-            Assert.Equal(new[] { 2, 1 }, SiteUtils.GetUrlBatches(urls, BatchTypes.GroupedBatch).Select(b => b.Bu.Count));
-            Assert.Equal(new[] { 1, 1, 1 }, SiteUtils.GetUrlBatches(urls, BatchTypes.PerUrlBatch).Select(b => b.Bu.Count));
+            Assert.Equal(new[] { 3 }, SiteUtils.GetUrlBatches(urls, BatchTypes.SingleBatch).Select(b => b.Urls.Count));
+            Assert.Equal(new[] { 2, 1 }, SiteUtils.GetUrlBatches(urls, BatchTypes.GroupedBatch).Select(b => b.Urls.Count));
+            Assert.Equal(new[] { 1, 1, 1 }, SiteUtils.GetUrlBatches(urls, BatchTypes.PerUrlBatch).Select(b => b.Urls.Count));
         }
 
         [Fact]

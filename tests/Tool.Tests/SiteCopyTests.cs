@@ -83,7 +83,7 @@ namespace Tool.Tests
                 Func<string, IEnumerable<string>> files = folder => Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(f => f.Substring(folder.Length)).OrderBy(f => f);
                 Assert.Equal(12, files(folders[0]).Count());
                 Assert.Equal(files(folders[0]), files(folders[1]));
-                Assert.Single(new DuDa().GetList<D20>());
+                Assert.Single(new UrlDa().GetList<D20>());
             }
         }
 
@@ -127,9 +127,9 @@ namespace Tool.Tests
                 AppState.MaxDepth = 1;
                 CrawlHandler.Crawl(new List<string> { site.Url }, null);
 
-                var urls = new DtDa().GetList<D6>().Select(p => p.ObjectUrl.Substring(site.Url.Length)).OrderBy(p => p);
+                var urls = new PageObjectDa().GetList<D6>().Select(p => p.ObjectUrl.Substring(site.Url.Length)).OrderBy(p => p);
                 Assert.Equal(new[] { "", "files/doc.pdf", "sub/page.html" }, urls);
-                Assert.Equal(2, new DtDa().GetList<D6>().Single(p => p.ObjectUrl.EndsWith(".pdf")).FileCustomType);
+                Assert.Equal(2, new PageObjectDa().GetList<D6>().Single(p => p.ObjectUrl.EndsWith(".pdf")).FileCustomType);
             }
         }
 
@@ -171,9 +171,9 @@ namespace Tool.Tests
                     NewTask("http://h.test/");
                     var urls = Enumerable.Range(0, 20).Select(i => $"http://h.test/{i}/").ToList();
 
-                    urls.ForeachAsync(url => new DuDa().InsertBulk(Enumerable.Range(0, 50).Select(j => new D11 { ObjectUrl = url + j }).ToList()));
+                    urls.ForeachAsync(url => new UrlDa().InsertBulk(Enumerable.Range(0, 50).Select(j => new D11 { ObjectUrl = url + j }).ToList()));
 
-                    var rows = new DuDa().GetList<D11>();
+                    var rows = new UrlDa().GetList<D11>();
                     Assert.Equal(1000, rows.Select(p => p.ObjectUrl).Distinct().Count());
                     Assert.Equal(1000, rows.Select(p => p.Id).Distinct().Count());
                 }
@@ -197,13 +197,13 @@ namespace Tool.Tests
             {
                 var name = Guid.NewGuid().ToString("N");
                 File.WriteAllText(AppState.BaseDirWithSlash + path + name, s.Value);
-                new DuDa().InsertBulk(new List<D10> { new D10 { ScriptUrl = s.Key } });
-                new DmDa().InsertBulk(new List<D33> { new D33 { Url = s.Key, TempPathName = path, TempFileName = name, TypeEnum = (int)TypeEnum.Scriipt } });
+                new UrlDa().InsertBulk(new List<D10> { new D10 { ScriptUrl = s.Key } });
+                new TempFileDa().InsertBulk(new List<D33> { new D33 { Url = s.Key, TempPathName = path, TempFileName = name, TypeEnum = (int)TypeEnum.Scriipt } });
             }
 
-            GeneratePathNameHandler.GenerateScriptPathName(null, new Eur { Scriipt = new List<Eum>() });
+            GeneratePathNameHandler.GenerateScriptPathName(null, new ErrorUrlResult { Scriipt = new List<Eum>() });
 
-            var names = new DuDa().GetList<D11>().ToDictionary(p => p.ObjectUrl, p => p.FilePath + p.FileName);
+            var names = new UrlDa().GetList<D11>().ToDictionary(p => p.ObjectUrl, p => p.FilePath + p.FileName);
             Assert.Equal("/" + new string('x', 32) + ".js", names[name32 + "1.js"]);
             Assert.Equal("/" + new string('x', 32) + "1.js", names[name32 + "2.js"]);
             Assert.Equal("/" + new string('x', 32) + ".js", names["http://h.test/copy.js"]);

@@ -6,7 +6,7 @@ using Tool.Models;
 
 namespace Tool.DataAccess
 {
-    internal class DmDa : BaseDb
+    internal class TempFileDa : BaseDb
     {
         internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{TempIndexNames.DbFile}";
 

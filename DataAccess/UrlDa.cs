@@ -6,7 +6,7 @@ using Tool.Models;
 
 namespace Tool.DataAccess
 {
-    internal class DuDa : BaseDb
+    internal class UrlDa : BaseDb
     {
         internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}/{IndexNames.UrlDbFile}";
 

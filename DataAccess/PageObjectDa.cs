@@ -6,7 +6,7 @@ using Tool.Models;
 
 namespace Tool.DataAccess
 {
-    internal class DtDa : BaseDb
+    internal class PageObjectDa : BaseDb
     {
         internal string DbName => $"{AppState.BaseDirWithSlash}{AppState.TempSaveDir}{PageIndexNames.DbFile}";
 
