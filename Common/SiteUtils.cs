@@ -20,8 +20,8 @@ namespace Tool.Common
 
         internal static int GetFileSizeKb(string p)
         {
-            FileInfo _file = new FileInfo(p);
-            return (int)_file.Length / 1024;
+            FileInfo file = new FileInfo(p);
+            return (int)file.Length / 1024;
         }
 
         internal static bool IsImageInRange(string p)
@@ -33,12 +33,12 @@ namespace Tool.Common
             try
             {
                 // Read through File, which maps Windows paths under Mono; Bitmap(path) does not.
-                using (Bitmap _bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(p))))
+                using (Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(p))))
                 {
-                    int _w = _bitmap.Width;
-                    int _h = _bitmap.Height;
-                    int _s = GetFileSizeKb(p);
-                    return IsImageInRange(AppState.WidthRange, AppState.HeightRange, AppState.SizeRangeKb, new int[] { _w, _h, _s });
+                    int width = bitmap.Width;
+                    int height = bitmap.Height;
+                    int sizeKb = GetFileSizeKb(p);
+                    return IsImageInRange(AppState.WidthRange, AppState.HeightRange, AppState.SizeRangeKb, new int[] { width, height, sizeKb });
                 }
             }
             catch (Exception)
@@ -79,17 +79,17 @@ namespace Tool.Common
 
         internal static List<UrlBatch> GetUrlBatches(List<string> urls, string batType)
         {
-            List<UrlBatch> _bms = new List<UrlBatch>();
+            List<UrlBatch> batches = new List<UrlBatch>();
             if (batType.IsEquals(BatchTypes.SingleBatch))
             {
-                _bms.Add(new UrlBatch()
+                batches.Add(new UrlBatch()
                 {
                     Urls = urls
                 });
             }
             else if (batType.IsEquals(BatchTypes.GroupedBatch))
             {
-                List<UrlBatch> _q = urls.Select(p => new KeyValue()
+                List<UrlBatch> grouped = urls.Select(p => new KeyValue()
                 {
                     Key = p,
                     Value = new Uri(p).Host,
@@ -97,39 +97,39 @@ namespace Tool.Common
                 {
                     Urls = m.q.Select(g => g.Key).ToList()
                 }).ToList();
-                _bms.AddRange(_q);
+                batches.AddRange(grouped);
             }
             else if (batType.IsEquals(BatchTypes.PerUrlBatch))
             {
-                List<UrlBatch> _q = urls.Select(m => new UrlBatch()
+                List<UrlBatch> perUrl = urls.Select(m => new UrlBatch()
                 {
                     Urls = new List<string>() { m }
                 }).ToList();
-                _bms.AddRange(_q);
+                batches.AddRange(perUrl);
             }
-            return _bms;
+            return batches;
         }
 
         internal static List<KeyValue> GetDistinctDomainNames(List<string> urls)
         {
-            List<KeyValue> _kvs = new List<KeyValue>();
+            List<KeyValue> domains = new List<KeyValue>();
             foreach (string url in urls)
             {
-                Uri _u = new Uri(url);
-                string _d = _u.Host;
-                int _dn = 0;
-                while (_kvs.Exists(p => StringUtil.IsEqual(p.Value, _d)))
+                Uri uri = new Uri(url);
+                string domain = uri.Host;
+                int number = 0;
+                while (domains.Exists(p => StringUtil.IsEqual(p.Value, domain)))
                 {
-                    _dn++;
-                    _d = String.Format("{0}_{1}", _u.Host, _dn);
+                    number++;
+                    domain = String.Format("{0}_{1}", uri.Host, number);
                 }
-                _kvs.Add(new KeyValue()
+                domains.Add(new KeyValue()
                 {
                     Key = url,
-                    Value = _d
+                    Value = domain
                 });
             }
-            return _kvs;
+            return domains;
         }
 
         internal static string GetConfigValue(string key)
@@ -139,64 +139,64 @@ namespace Tool.Common
 
         internal static void SetConfigValue(string key, string value)
         {
-            Configuration _cfg = ConfigurationManager.OpenExeConfiguration(Assembly.GetEntryAssembly()?.Location);
-            AppSettingsSection _cfaas = (AppSettingsSection)_cfg.GetSection(ConfigKeys.AppSettings);
-            _cfaas.Settings.Remove(key);
-            _cfaas.Settings.Add(key, value);
-            _cfg.Save();
+            Configuration config = ConfigurationManager.OpenExeConfiguration(Assembly.GetEntryAssembly()?.Location);
+            AppSettingsSection settings = (AppSettingsSection)config.GetSection(ConfigKeys.AppSettings);
+            settings.Settings.Remove(key);
+            settings.Settings.Add(key, value);
+            config.Save();
         }
 
         internal static string GetRegistrableHost(string u)
         {
-            Uri _u = new Uri(u);
-            string _h = _u.Host;
-            string _td = GetTopDomainHost(_h);
-            if (!_td.IsWhiteSpace())
+            Uri uri = new Uri(u);
+            string host = uri.Host;
+            string topDomainHost = GetTopDomainHost(host);
+            if (!topDomainHost.IsWhiteSpace())
             {
-                return _td;
+                return topDomainHost;
             }
-            return GetSimpleDomain(_h);
+            return GetSimpleDomain(host);
         }
 
         private static string GetTopDomainHost(string h)
         {
-            List<string> _ts = new List<string>() { ".com", ".edu", ".gov", ".mil", ".net", ".org", ".aero", ".biz", ".coop", ".info", ".museum", ".name", ".pro", ".cat", ".jobs", ".mobi", ".post", ".tel", ".travel", ".xxx", ".kid", ".xyz", ".int" };
-            foreach (string td in _ts)
+            List<string> topDomains = new List<string>() { ".com", ".edu", ".gov", ".mil", ".net", ".org", ".aero", ".biz", ".coop", ".info", ".museum", ".name", ".pro", ".cat", ".jobs", ".mobi", ".post", ".tel", ".travel", ".xxx", ".kid", ".xyz", ".int" };
+            foreach (string td in topDomains)
             {
-                int _i = h.LastIndexOf(td, StringComparison.OrdinalIgnoreCase);
-                if (_i <= -1)
+                int index = h.LastIndexOf(td, StringComparison.OrdinalIgnoreCase);
+                if (index <= -1)
                 {
                     continue;
                 }
-                List<string> _g = h.Split('.').ToList();
-                if (!_g.Skip(_g.Count - 2).Take(2).ToList().Exists(p => ("." + p).IsEquals(td)))
+                List<string> labels = h.Split('.').ToList();
+                if (!labels.Skip(labels.Count - 2).Take(2).ToList().Exists(p => ("." + p).IsEquals(td)))
                 {
                     continue;
                 }
-                string _b = h.Substring(0, _i);
-                string _s = h.Substring(_i, h.Length - _i);
-                return _b.Split('.').LastOrDefault() + _s;
+                string name = h.Substring(0, index);
+                string suffix = h.Substring(index, h.Length - index);
+                return name.Split('.').LastOrDefault() + suffix;
             }
             return null;
         }
 
         internal static string GetSimpleDomain(string u)
         {
-            List<string> _us = u.Split('.').ToList();
-            if (_us.Count <= 2)
+            List<string> labels = u.Split('.').ToList();
+            if (labels.Count <= 2)
             {
                 return u;
             }
-            if (_us.Count == 3)
+            if (labels.Count == 3)
             {
-                if (_us[1].Length <= 3)
+                if (labels[1].Length <= 3)
                 {
                     return u;
                 }
-                return String.Join(".", _us.Skip(1).Take(2));
+                return String.Join(".", labels.Skip(1).Take(2));
             }
-            _us.Reverse();
-            return String.Join(".", _us.Take(_us.Count - 1).Reverse());
+            labels.Reverse();
+            return String.Join(".", labels.Take(labels.Count - 1).Reverse());
         }
 
         protected static string EncryptPayload(PayloadModel m)
