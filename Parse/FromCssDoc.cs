@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Tool.Common;
 using Tool.Models;
@@ -15,31 +16,22 @@ namespace Tool.Parse
         {
             // Only @font-face rules are scanned. A url() inside an ordinary style rule is
             // collected as a background image instead.
-            var allFontUrls = new System.Collections.Generic.List<string>();//在css文档中所有的字体文件
+            var allFontUrls = new List<string>();//在css文档中所有的字体文件
             foreach (var fontFaceRule in param.Doc.FontFaceDirectives) {
                 foreach (var item in fontFaceRule.Declarations)
                 {
-                    var primitiveTerm = item.Term as ExCSS.PrimitiveTerm;
-                    if (primitiveTerm != null) {
-                        var primitive = primitiveTerm;
+                    if (item.Term is ExCSS.PrimitiveTerm primitiveTerm) {
                         // Only a single url() value is taken here. A src list with several fonts
                         // is handled by the TermList branch.
-                        if (primitive.PrimitiveType == ExCSS.UnitType.Uri) {
-                            var url = primitive.Value;
-                            allFontUrls.Add(url.ToString());
+                        if (primitiveTerm.PrimitiveType == ExCSS.UnitType.Uri) {
+                            allFontUrls.Add(primitiveTerm.Value.ToString());
                         }
                     }
-                    else if(item.Term is ExCSS.TermList)
+                    else if (item.Term is ExCSS.TermList termList)
                     {
-                        var termList = item.Term as ExCSS.TermList;
-                        if (termList != null) {
-                            // Non-primitive items in the list, such as format() hints, are
-                            // dropped. Only url() values with a value are kept.
-                            var ttfUrls = termList.Select(termList1 => termList1 as ExCSS.PrimitiveTerm).Where((ExCSS.PrimitiveTerm term) => term != null && term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => (term.Value).ToString()).ToList();
-                            if (ttfUrls.Count != 0) {
-                                allFontUrls.AddRange(ttfUrls);
-                            }
-                        }
+                        // Non-primitive items in the list, such as format() hints, are
+                        // dropped. Only url() values with a value are kept.
+                        allFontUrls.AddRange(termList.OfType<ExCSS.PrimitiveTerm>().Where(term => term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => term.Value.ToString()));
                     }
                 }
             }
@@ -61,27 +53,23 @@ namespace Tool.Parse
         /// </summary>
         internal static void GetBgImgUrl(CssDocParam param, ref PageDataModel dataModel)
         {
-            var bgImgUrls = new System.Collections.Generic.List<string>();//在css文档中背景图片的链接
+            var bgImgUrls = new List<string>();//在css文档中背景图片的链接
             // Every url() in any declaration of an ordinary style rule is collected, not only
             // background properties. A cursor or list-style image is also stored in BgImgs.
             foreach (var styleRule in param.Doc.StyleRules)
             {
                 foreach (var item in styleRule.Declarations)
                 {
-                    var primitiveTerm = item.Term as ExCSS.PrimitiveTerm;
-                    if (primitiveTerm != null) {
-                        var primitive = primitiveTerm;
-                        if (primitive.PrimitiveType == ExCSS.UnitType.Uri) {
-                            var url = primitive.Value;
-                            bgImgUrls.Add(url.ToString());
+                    if (item.Term is ExCSS.PrimitiveTerm primitiveTerm) {
+                        if (primitiveTerm.PrimitiveType == ExCSS.UnitType.Uri) {
+                            bgImgUrls.Add(primitiveTerm.Value.ToString());
                         }
                     }
-                    else if(item.Term is ExCSS.TermList)
+                    else if (item.Term is ExCSS.TermList termList)
                     {
-                        var termList = item.Term as ExCSS.TermList;
                         // A TermList such as a multi-layer background can hold several url()
                         // values. Each one becomes its own entry.
-                        bgImgUrls.AddRange(termList.Select(termList1 => termList1 as ExCSS.PrimitiveTerm).Select((ExCSS.PrimitiveTerm termList1) => termList1 as ExCSS.PrimitiveTerm).Where(term => term != null && term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => (term.Value)).Select(url => url.ToString()));
+                        bgImgUrls.AddRange(termList.OfType<ExCSS.PrimitiveTerm>().Where(term => term.PrimitiveType == ExCSS.UnitType.Uri && term.Value != null).Select(term => term.Value.ToString()));
                     }
                 }
             }
