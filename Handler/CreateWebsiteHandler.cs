@@ -67,9 +67,9 @@ namespace Tool.Handler
                 //过滤图片文件
                 if (dataModel.PictureUrls.Count > 0)
                 {
-                    // Only entries whose stored temp file passes the Img check are kept, so in
-                    // this branch a non-image file is never copied. A list that is already empty
-                    // skips the filter.
+                    // Only entries whose stored temp file passes the picture range check are kept,
+                    // so in this branch a non-image file is never copied. A list that is already
+                    // empty skips the filter.
                     dataModel.PictureUrls = dataModel.PictureUrls.Where(item => SiteUtils.IsImageInRange(AppState.BaseDirWithSlash + item.TempFilePath + item.TempFileName)).ToList();
                 }
 
@@ -152,7 +152,8 @@ namespace Tool.Handler
             //一千
             var count = 1000;
             // The items are handed to ForEachTask together with a count of 1000. Each progress
-            // message is prefixed with WritingText and the type name before it goes to the report callback.
+            // message is prefixed with WritingText and the type name before it goes to the report
+            // callback.
             objectUrlModels.ForEachTask(action,
 
                    msg => report.Msg(WritingText + typeName + @": " + msg), count);
@@ -230,18 +231,6 @@ namespace Tool.Handler
             GenerateFiles(dataModel.FileUrls, TypeEnum.File, CopyFile, report);
         }
 
-
-
-
-
-
-
-
-
-
-
-
-
         //===================================================================
 
         /// <summary>
@@ -297,8 +286,8 @@ namespace Tool.Handler
         {
             try
             {
-                // The source is the downloaded temp copy under the program folder. The destination is built from
-                // the output folder plus the item's own FilePath and FileName.
+                // The source is the downloaded temp copy under the program folder. The destination
+                // is built from the output folder plus the item's own FilePath and FileName.
                 var sourcePath = AppState.BaseDirWithSlash + obj.TempFilePath + obj.TempFileName;
                 // A resource that was never downloaded has no temp file, so it is skipped rather
                 // than raising an error.
@@ -326,13 +315,11 @@ namespace Tool.Handler
 
         private static ErrorUrlResult GetErrorUrlResult()
         {
-            var dmDa = new TempFileDa();
-
-            var data = dmDa.GetList<Eum>();
+            var data = new TempFileDa().GetList<Eum>();
 
             // The recorded error URLs are split by resource type, comparing the stored integer
             // with the TypeEnum value for each group.
-            var eur = new ErrorUrlResult
+            return new ErrorUrlResult
             {
                 Page = data.Where(p => p.TypeEnum == (int)TypeEnum.Page).ToList(),
                 Link = data.Where(p => p.TypeEnum == (int)TypeEnum.Link).ToList(),
@@ -343,7 +330,6 @@ namespace Tool.Handler
                 Flash = data.Where(p => p.TypeEnum == (int)TypeEnum.Flash).ToList(),
                 File = data.Where(p => p.TypeEnum == (int)TypeEnum.File).ToList(),
             };
-            return eur;
         }
 
         /// <summary>
@@ -410,7 +396,7 @@ namespace Tool.Handler
             }
             static void DeletePreLink(ref HtmlDocument doc)
             {
-                // Every matched element must carry a HtmlNames.PreLinks attribute. If one does not, reading Value
+                // Every matched element must carry a rel attribute. If one does not, reading Value
                 // throws, and nothing in this method catches it.
                 var preAllows = doc.QuerySelectorAll(PreLinkSelector);
                 var deleteDatas = preAllows.Where(p => LaunchEntityParams.PreLinksList.Exists(val => p.Attributes[HtmlNames.PreLinks].Value.IsContain(val))).ToList();
@@ -469,7 +455,7 @@ namespace Tool.Handler
 
                             if (result?.FilePath != null && result.FileName != null)
                             {
-                                // Gav takes a suffix from the original link and adds it back after
+                                // GetUrlFragment takes a suffix from the original link, added after
                                 // the relative path. For example, pointing from a/b.html to
                                 // c/d.html gives ../c/d.html followed by that suffix.
                                 var flag = GetUrlFragment(item.PageHyperLink);

@@ -32,7 +32,7 @@ namespace Tool.Handler
                  where !temp.Any()
                  select row).ToList();
             List<D6> AllHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(AppState.BaseDirWithSlash + p.TempFilePath + p.TempFileName)).ToList();
-            // Passed to Mes.ForEachTask as its task limit.
+            // Passed to UrlResourceHelper.ForEachTask as its task limit.
             const int taskLimit = 200;
             #region 抓取全部的连接
             UrlResourceHelper.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>

@@ -91,8 +91,9 @@ namespace Tool.Handler
             }).ToList();
 
             StringUtil.Msg(report, PathTexts.PagePathsDone);
-            // In CopyMode.Thrid mode with CopySettings.IndexPage set, the first page in the list is renamed to Fns.Idn
-            // after all clash handling. The name is set directly, without the extension step.
+            // In CopyMode.Thrid mode with CopySettings.IndexPage set, the first page in the list is
+            // renamed to FilePaths.IndexFileName after all clash handling. The name is set
+            // directly, without the extension step.
             if (CopySettings.Mode == CopyMode.Thrid && CopySettings.IndexPage)
             {
                 var page = urls.FirstOrDefault();
@@ -443,17 +444,17 @@ namespace Tool.Handler
                             continue;
                         }
 
-                        var aa = 1;
+                        var number = 1;
                         var fileName = item.FileName;
                         // The new name is the original name plus a counter, for example "logo"
                         // becoming "logo1", then "logo2", until no kept item in this group has it.
                         // After 100 tries a random 10-character name is used.
                         while (tmpName.Exists(path => item.FileName.IsEqual(path.FileName)))
                         {
-                            item.FileName = $"{fileName}{aa}";
-                            aa++;
+                            item.FileName = $"{fileName}{number}";
+                            number++;
 
-                            if (aa > 100) // avoid long time generate
+                            if (number > 100) // avoid long time generate
                             {
                                 item.FileName = Guid.NewGuid().ToString("N").Substring(0, 10);
                             }
@@ -512,13 +513,13 @@ namespace Tool.Handler
                                 continue;
                             }
 
-                            var aa = 1;
+                            var number = 1;
                             var fileName = item.FileName;
                             while (tmpName.Exists(path => item.FileName.IsEqual(path.FileName)))
                             {
-                                item.FileName = $"{fileName}{aa}";
-                                aa++;
-                                if (aa > 100) // avoid long time generate
+                                item.FileName = $"{fileName}{number}";
+                                number++;
+                                if (number > 100) // avoid long time generate
                                 {
                                     // This fallback uses a full Guid string, unlike the
                                     // 10-character one in the loop above.
