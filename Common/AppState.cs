@@ -174,7 +174,7 @@ namespace Tool.Common
             get;
             set;
         }
-        internal static DateRangeOptions ScheduleOptions
+        internal static CacheNamingOptions ScheduleOptions
         {
             get;
             set;

@@ -45,16 +45,16 @@ namespace Tool.Common
             // different folder name under each option.
             switch (AppState.ScheduleOptions)
             {
-                case DateRangeOptions.Aaa:
+                case CacheNamingOptions.Aaa:
                     k = ConfigKeys.SitePrefix;
                     break;
-                case DateRangeOptions.Ccc:
+                case CacheNamingOptions.Ccc:
                     k = ConfigKeys.CopyPrefix;
                     break;
-                case DateRangeOptions.Bbb:
+                case CacheNamingOptions.Bbb:
                     k = ConfigTexts.DisplayNameText;
                     break;
-                case DateRangeOptions.Ddd:
+                case CacheNamingOptions.Ddd:
                     k = ConfigTexts.DefaultFormatText;
                     break;
                 default:
@@ -103,14 +103,14 @@ namespace Tool.Common
             var g = AppState.ScheduleOptions;
             switch (g)
             {
-                case DateRangeOptions.Aaa:
-                case DateRangeOptions.Bbb:
-                case DateRangeOptions.Ddd:
+                case CacheNamingOptions.Aaa:
+                case CacheNamingOptions.Bbb:
+                case CacheNamingOptions.Ddd:
                     rv = dir;
                     break;
                 // Only this option gives each run its own numbered folder, probed under
                 // BaseDirWithSlash.
-                case DateRangeOptions.Ccc:
+                case CacheNamingOptions.Ccc:
                     var index = 1;
                     var file = $@"{AppState.BaseDirWithSlash}{dir}_{index}";
                     while (Directory.Exists(file))

@@ -30,7 +30,7 @@ namespace Tool.Models
     /// <summary>
     /// How cache and output folders are named (CacheNaming).
     /// </summary>
-    internal enum DateRangeOptions
+    internal enum CacheNamingOptions
     {
         Aaa,
         Bbb,

@@ -71,7 +71,7 @@ namespace Tool.Tests
         {
             using (var site = Site())
             {
-                AppState.ScheduleOptions = DateRangeOptions.Aaa;
+                AppState.ScheduleOptions = CacheNamingOptions.Aaa;
                 var cache = AppState.BaseDirWithSlash + CacheNaming.GetCacheDirectory("127.0.0.1");
                 if (Directory.Exists(cache))
                 {
