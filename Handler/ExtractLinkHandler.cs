@@ -31,11 +31,11 @@ namespace Tool.Handler
                  join id in documentGuids on row.PageGuid equals id into temp
                  where !temp.Any()
                  select row).ToList();
-            List<D6> AllHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(AppState.BaseDirWithSlash + p.TempFilePath + p.TempFileName)).ToList();
+            List<D6> allHtmlDocument = allNotPageDocument.Where(p => p.FileCustomType == 1 && File.Exists(AppState.BaseDirWithSlash + p.TempFilePath + p.TempFileName)).ToList();
             // Passed to UrlResourceHelper.ForEachTask as its task limit.
             const int taskLimit = 200;
             #region 抓取全部的连接
-            UrlResourceHelper.ForEachTask(AllHtmlDocument, new Action<D6>(obj =>
+            UrlResourceHelper.ForEachTask(allHtmlDocument, obj =>
             {
                 PageDataModel data = PageHtmlHandler.GetPageUrl(obj);
                 // Clears the parsed node and attribute references before the items are stored.
@@ -85,16 +85,16 @@ namespace Tool.Handler
                 // Written last, after all of the page's rows are stored, so a page that fails
                 // part-way has no D21 row and is picked up again on the next run.
                 DaUrl.Upsert(new D21 { Id = obj.Id, PageGuid = obj.PageGuid });
-            }), msg => { StringUtil.Msg(report, PathTexts.Pages + " " + msg); }, taskLimit);
+            }, msg => { StringUtil.Msg(report, PathTexts.Pages + " " + msg); }, taskLimit);
             #endregion
             // Read only after every page task is finished, so the CSS pass sees the links stored
             // by this run.
-            List<D8> aH1 = DaUrl.GetList<D8>();
-            List<D9> aH2 = DaUrl.GetList<D9>();
-            List<Guid> dbHrefGuids = aH1.Select(p => p.LinkGuid).ToList();
-            List<Guid> dbHrefUrl = aH2.Select(p => p.LinkUrlGuid).ToList();
+            List<D8> storedLinks = DaUrl.GetList<D8>();
+            List<D9> storedLinkUrls = DaUrl.GetList<D9>();
+            List<Guid> dbHrefGuids = storedLinks.Select(p => p.LinkGuid).ToList();
+            List<Guid> dbHrefUrl = storedLinkUrls.Select(p => p.LinkUrlGuid).ToList();
             #region 抓取css链接
-            PageDataModel dataCss = new PageDataModel { Links = aH1, LinkUrls = aH2 };
+            PageDataModel dataCss = new PageDataModel { Links = storedLinks, LinkUrls = storedLinkUrls };
             CssDocHandler.GetCssLinkByDocument(ref dataCss,
                 HttpService.GetRequestCss, report);
             // A link is kept only when its LinkGuid matches no stored link, so links already saved
