@@ -146,23 +146,23 @@ namespace Tool.Parse
                 int number = start;
                 modelItem.ForEachTask(item =>
                 {
-                    IRestResponse request = getRequest(item);
+                    IRestResponse response = getRequest(item);
                     report.Msg($"{StyleSheetTexts.StyleSheet}{item.ToStatusCodeString()}{number}/{linkUrls.Count}：{item.ObjectUrl.ToPathQuery()}");
 
                     #region 编码
                     // Fonts are binary and may have whitespace-only text content, so they still
                     // pass through this step.
-                    if (!request.Content.IsWhiteSpace() || request.GetFileType() == FileTypeEnum.Font)
+                    if (!response.Content.IsWhiteSpace() || response.GetFileType() == FileTypeEnum.Font)
                     {
-                        ReadDeclaredEncoding(request, item.ObjectUrl);
-                        request.Content = CacheNaming.StripComments(request.Content);
+                        ReadDeclaredEncoding(response, item.ObjectUrl);
+                        response.Content = CacheNaming.StripComments(response.Content);
                         // RawBytes is rebuilt from the cleaned text, so later readers see the same
                         // UTF-8 content as Content.
-                        request.RawBytes = System.Text.Encoding.UTF8.GetBytes(request.Content);
+                        response.RawBytes = System.Text.Encoding.UTF8.GetBytes(response.Content);
                     } 
                     #endregion
                     number++;
-                    return request;
+                    return response;
                 }, type, report, (model, isParse) =>
                 {
                     report.Msg($"{StyleSheetTexts.Saved}{number}/{linkUrls.Count}：{model.ObjectUrl.ToPathQuery()}");
@@ -223,9 +223,9 @@ namespace Tool.Parse
         /// Reads the raw bytes again in the charset that the response declares (header, else
         /// @charset or meta tag).
         /// </summary>
-        internal static void ReadDeclaredEncoding(IRestResponse request, string url)
+        internal static void ReadDeclaredEncoding(IRestResponse response, string url)
         {
-            HtmlSheetEncodingModel responseModel = request.GetResponseEncoding();
+            HtmlSheetEncodingModel responseModel = response.GetResponseEncoding();
             // Only a declared charset other than utf-8 triggers a re-decode of the raw
             // bytes. On an unknown charset the error is logged and the existing
             // Content is kept.
@@ -233,7 +233,7 @@ namespace Tool.Parse
             {
                 try
                 {
-                    request.Content = System.Text.Encoding.GetEncoding(responseModel.ByteEncoding).GetString(request.RawBytes);
+                    response.Content = System.Text.Encoding.GetEncoding(responseModel.ByteEncoding).GetString(response.RawBytes);
                 }
                 catch (Exception e)
                 {
