@@ -124,11 +124,11 @@ namespace Tool.Common
     /// Link targets for a page that was not copied: opened online, a dead link, or (licence
     /// check failed) the top of the page.
     /// </summary>
-    internal static class Ff
+    internal static class LinkTargets
     {
-        internal static string A1() => "javascript:window.open";
-        internal static string A2() => "javascript:;";
-        internal static string A3() => "#";
+        internal static string OpenOnline() => "javascript:window.open";
+        internal static string DeadLink() => "javascript:;";
+        internal static string PageTop() => "#";
     }
 
     internal static class ConfigKeys

@@ -486,7 +486,7 @@ namespace Tool.Handler
                             }
                             else
                             {
-                                item.HtmlAttribute.Value = !CopySettings.OpenMissingPagesOnline ? (IsR == true ? Ff.A2() : Ff.A3()) : (Ff.A1() + @"('" + new Uri(obj.ObjectUrl.ToUri(), item.PageHyperLink).ToString() + @"');");
+                                item.HtmlAttribute.Value = !CopySettings.OpenMissingPagesOnline ? (IsR == true ? LinkTargets.DeadLink() : LinkTargets.PageTop()) : (LinkTargets.OpenOnline() + @"('" + new Uri(obj.ObjectUrl.ToUri(), item.PageHyperLink).ToString() + @"');");
                             }
                         }
                     }
