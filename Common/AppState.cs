@@ -124,19 +124,19 @@ namespace Tool.Common
 
         internal static List<string> Tags { get; set; }
 
-        internal static char[] DelimitersA
+        internal static char[] ListDelimiters
         {
             get
             {
-                return DelimiterSource.A1();
+                return DelimiterSource.ListItems();
             }
         }
 
-        internal static char[] DelimitersB
+        internal static char[] LineDelimiters
         {
             get
             {
-                return DelimiterSource.A2();
+                return DelimiterSource.Lines();
             }
         }
 

@@ -225,7 +225,7 @@ namespace Tool.Common
     /// </summary>
     internal static class DelimiterSource
     {
-        internal static char[] A1() => new[] { ',', ';' };
-        internal static char[] A2() => new[] { '\r', '\n' };
+        internal static char[] ListItems() => new[] { ',', ';' };
+        internal static char[] Lines() => new[] { '\r', '\n' };
     }
 }
